@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for motion components that share one AnimationController assigned from outside.
+/// </summary>
+public class MotionBase : MonoBehaviour 
+{
+   public AnimationController animController;
+}

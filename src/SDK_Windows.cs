@@ -1,0 +1,6 @@
+/// <summary>
+/// Windows下的平台SDK类
+/// </summary>
+public class SDK_Windows : ISDK
+{
+}
