@@ -70,7 +70,7 @@ public class AssetLoader : MBSingleton<AssetLoader>
     /// <param name="name"></param>
     /// <param name="path"></param>
     /// <returns></returns>
-    public T LoadAsset<T>(string name, string path) where T : UnityEngine.Object
+    public T LoadAsset<T>(string name, string path = "") where T : UnityEngine.Object
     {
         T obj = null;
         // Path and name are joined directly, so path must end with its own separator.

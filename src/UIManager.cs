@@ -11,6 +11,15 @@ public class UIManager : MBSingleton<UIManager>
     private Dictionary<string, UIBase> _ViewList = new Dictionary<string, UIBase>();
     private Dictionary<string, string> _UIResMap = new Dictionary<string, string>();
     public static SingleEvent<int> Event = new SingleEvent<int>();
+
+    /// <summary>
+    /// Ids on Event for the credits' music.
+    /// </summary>
+    public enum EUIType
+    {
+        UI_BGM = 7,
+        UI_EndBGM = 8,
+    }
     // Use this for initialization
     public override void Awake()
     {

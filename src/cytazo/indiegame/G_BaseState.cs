@@ -3,8 +3,6 @@ using FSM;
 using System.Collections;
 using DG.Tweening;
 using cytazo.indiegame;
-using PathologicalGames;
-using ZXing.Datamatrix.Internal;
 using renbezo.levelmaker;
 
 namespace cytazo.indiegame

@@ -15,6 +15,15 @@ namespace cytazo.indiegame
 
         public bool ShowJoyStick = true;
 
+        /// <summary>
+        /// States as the windows name them: Start is the start menu, FirstLoadMap a level.
+        /// </summary>
+        public class GameProccess
+        {
+            public const int Start = (int)ECODE.START;
+            public const int FirstLoadMap = (int)ECODE.GAMING;
+        }
+
         public override void Awake()
         {
             // Set before base.Awake so code run from it can reach GameFlow.Instance.

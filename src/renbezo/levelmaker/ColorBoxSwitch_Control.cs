@@ -1,5 +1,4 @@
 using cytazo.indiegame;
-using SQ;
 using UnityEngine;
 
 namespace renbezo.levelmaker

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using cytazo.indiegame;
-using SQ;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,6 +9,10 @@ namespace renbezo.levelmaker
         public enum ColliderType
         {
             Default,
+            /// <summary>
+            /// The level editor's name for Default: its box is fitted to the renderers.
+            /// </summary>
+            Auto = Default,
             Box,
             Sphere,
             Mesh,

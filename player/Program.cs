@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+using cytazo.indiegame;
+
+/// <summary>
+/// The host's part: the objects of the boot scene, then the frame loop fed by the input commands
+/// on standard input.
+/// </summary>
+public static class Program
+{
+    /// <summary>
+    /// The boot scene: the UI root for the windows, then GameFlow with its _MainLight.
+    /// </summary>
+    public static void CreateBootScene()
+    {
+        Engine.Init();
+        var uiRoot = new GameObject("UIRootAnchor", typeof(UIRoot));
+        uiRoot.layer = LayerDefine_C.UI;
+        var uiCamera = new GameObject("UICamera", typeof(Camera), typeof(UICamera));
+        uiCamera.layer = LayerDefine_C.UI;
+        uiCamera.transform.SetParent(uiRoot.transform, false);
+
+        var flow = new GameObject("GameFlow");
+        var light = new GameObject("_MainLight", typeof(Light));
+        light.transform.SetParent(flow.transform, false);
+        flow.AddComponent<GameFlow>();
+    }
+
+    public static void Main(string[] args)
+    {
+        Console.OutputEncoding = System.Text.Encoding.UTF8;
+        CreateBootScene();
+        Engine.RunCommands(Console.In);
+    }
+}
