@@ -209,11 +209,6 @@ namespace UnityEngine
         {
             return SceneManagement.SceneManager.LoadSceneAsync(name, SceneManagement.LoadSceneMode.Additive);
         }
-
-        internal static void ResetSettings()
-        {
-            settings = null;
-        }
     }
 
     public static class Screen

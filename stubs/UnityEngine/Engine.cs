@@ -403,6 +403,9 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Resources.ClearCache();
+            Physics.Reset();
+            PlayerPrefs.Reset();
+            SceneManagement.SceneManager.Reset();
             Quitting = false;
             ResetHooks?.Invoke();
         }
