@@ -20,10 +20,13 @@ public static class Program
         uiCamera.layer = LayerDefine_C.UI;
         uiCamera.transform.SetParent(uiRoot.transform, false);
 
+        // Built inactive so the scene's field values are set before GameFlow's Awake.
         var flow = new GameObject("GameFlow");
+        flow.SetActive(false);
         var light = new GameObject("_MainLight", typeof(Light));
         light.transform.SetParent(flow.transform, false);
-        flow.AddComponent<GameFlow>();
+        flow.AddComponent<GameFlow>().ShadowGround = Resources.Load<GameObject>("ShadowGround");
+        flow.SetActive(true);
     }
 
     public static void Main(string[] args)

@@ -122,6 +122,7 @@ public class AssetLoader : MBSingleton<AssetLoader>
 
     public void UnLoadScene(string fileName)
     {
+        SceneManager.UnloadSceneAsync(fileName);
     }
 
     /// <summary>

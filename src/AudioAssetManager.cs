@@ -166,10 +166,7 @@ public class AudioAssetManager : AssetPoolingBase<AudioAssetManager>
                 break;
             }
         }
-        if (checkList.Contains(name))
-        {
-            checkList.Remove(name);
-        }
+        checkList.RemoveAll(n => n == name || n.EndsWith("/" + name));
     }
 
     public bool IsPlayBackground

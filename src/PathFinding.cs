@@ -25,8 +25,8 @@ public class PathFinding : MonoBehaviour
         {
             if (points.Count > 0)
             {
-                // Each frame takes the next corner and steps once toward it.
-                MoveTo(points.Dequeue());
+                // Each frame steps once toward the next corner, which stays queued until reached.
+                MoveTo(points.Peek());
             }
         }
     }
@@ -39,9 +39,10 @@ public class PathFinding : MonoBehaviour
         if (dis < pawnContorl.MoveSpeed * Time.deltaTime)
         {
             //走到路径点， 如果还有下一个点，跳到下一个点
+            points.Dequeue();
             if (points.Count > 0)
             {
-                MoveTo(points.Dequeue());
+                MoveTo(points.Peek());
             }
             //走完整条路径
             else

@@ -13,12 +13,13 @@ public class UIManager : MBSingleton<UIManager>
     public static SingleEvent<int> Event = new SingleEvent<int>();
 
     /// <summary>
-    /// Ids on Event for the credits' music.
+    /// Ids on Event sent by the credits: UI_BGM is the menu's normal background, UI_EndBGM the
+    /// level's gloom.
     /// </summary>
     public enum EUIType
     {
-        UI_BGM = 7,
-        UI_EndBGM = 8,
+        UI_BGM = UIEvent.Event.UseNomalBackground,
+        UI_EndBGM = GameEvent.Event.UseGloomBackground,
     }
     // Use this for initialization
     public override void Awake()

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public class UI_TestPage : UIBase
 {
     public GameObject levelItemObj;
+    [SerializeField]
     private List<GameObject> levelDatas;
 
     protected override void Init()
@@ -17,7 +18,7 @@ public class UI_TestPage : UIBase
         // The template is detached so it is not copied along with the new items.
         levelItemObj.transform.parent = null;
 
-        // levelDatas is never assigned here, so Init needs it set first or it throws.
+        // One item per entry of levelDatas, which the view fills.
         for (int i = 0;i<levelDatas.Count;i++)
         {
             var obj = Instantiate(levelItemObj) as GameObject;

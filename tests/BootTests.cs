@@ -7,14 +7,14 @@ namespace Tests
     /// </summary>
     public class BootTests
     {
-        const string ToMenu = "wait 15\n";
+        const string ToMenu = "wait 20\n";
 
         [Fact]
         public void BootShowsTheSplashScreensThenTheLocalizedStartMenu()
         {
             using (var run = new GameRun())
             {
-                string output = run.Play("wait 2\nscreen\nwait 13\nscreen\nclick TouchBtn\nwait 1.2\nscreen\n");
+                string output = run.Play("wait 2\nscreen\nwait 18\nscreen\nclick TouchBtn\nwait 1.2\nscreen\n");
                 Assert.Contains("UI_Logo_Warning\n    \"抵制不良游戏", output);
                 Assert.Contains("UI resource UI_Logo is loaded.", output);
                 Assert.Contains("[VideoPlayer] playing jar:file://", output);

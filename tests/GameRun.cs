@@ -39,6 +39,43 @@ namespace Tests
             throw new InvalidOperationException("project folder not found");
         }
 
+        /// <summary>
+        /// The input that reaches the start menu's buttons: the splash screens, then TouchBtn.
+        /// </summary>
+        public const string ToMenu = "wait 20\nclick TouchBtn\nwait 1.2\n";
+
+        /// <summary>
+        /// What each `screen` command printed, in order (index 0 is the first).
+        /// </summary>
+        public static string[] Screens(string output)
+        {
+            var list = new System.Collections.Generic.List<string>();
+            int i = 0;
+            while ((i = output.IndexOf("=== screen", i)) >= 0)
+            {
+                int end = output.IndexOf("\n> ", i);
+                list.Add(end < 0 ? output.Substring(i) : output.Substring(i, end - i));
+                i += 10;
+            }
+            return list.ToArray();
+        }
+
+        /// <summary>
+        /// Writes saved progress with the game's own save code, as playing up to that level would.
+        /// </summary>
+        public void SaveProgress(int chapter, int level)
+        {
+            lock (Root)
+            {
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+                SaveDataHelper.Clear();
+                SaveDataHelper.SetBool("IsContinueGame", true);
+                SaveDataHelper.SetInt("CurrentChapter", chapter);
+                SaveDataHelper.SetInt("CurrentLevel", level);
+                SaveDataHelper.Save();
+            }
+        }
+
         public void SetVersion(string version, string forceUpdate)
         {
             File.WriteAllText(VersionFile, "{\"code\":\"100\",\"result\":{\"msg\":\"new\",\"download_url\":\"http://huodong3.3839.com/download/latest.apk\",\"tiptxt\":\"\",\"force_update\":\"" + forceUpdate + "\",\"last_client_version\":\"" + version + "\"}}");

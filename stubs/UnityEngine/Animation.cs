@@ -392,24 +392,28 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Calls each event's function on the object's scripts, with the parameter its signature
+        /// takes.
+        /// </summary>
         void FireEvents(AnimationState s, float from, float to)
         {
             foreach (var e in s.clip.m_Events.ToArray())
             {
-                if (e.time > from && e.time <= to)
+                if (e.time <= from || e.time > to)
                 {
-                    object arg = e.stringParameter;
-                    var m = Messages.FindMethod(GetType(), e.functionName, null);
-                    foreach (var c in gameObject.GetComponents<MonoBehaviour>())
+                    continue;
+                }
+                foreach (var c in gameObject.GetComponents<MonoBehaviour>())
+                {
+                    foreach (var arg in new object[] { e, e.stringParameter, e.floatParameter, e.intParameter, e.objectReferenceParameter })
                     {
-                        var mi = Messages.FindMethod(c.GetType(), e.functionName, e);
-                        if (mi == null)
+                        var mi = Messages.FindMethod(c.GetType(), e.functionName, arg);
+                        if (mi != null)
                         {
-                            continue;
+                            mi.Invoke(c, mi.GetParameters().Length == 0 ? null : new[] { arg });
+                            break;
                         }
-                        var ps = mi.GetParameters();
-                        object p = ps.Length == 0 ? null : ps[0].ParameterType == typeof(AnimationEvent) ? e : ps[0].ParameterType == typeof(string) ? e.stringParameter : ps[0].ParameterType == typeof(float) ? e.floatParameter : ps[0].ParameterType == typeof(int) ? (object)e.intParameter : e.objectReferenceParameter;
-                        mi.Invoke(c, ps.Length == 0 ? null : new[] { p });
                     }
                 }
             }

@@ -231,6 +231,14 @@ namespace UnityEngine
             if (cam != null)
             {
                 sb.AppendLine("camera: " + cam.name + " at " + cam.transform.position + " rot " + cam.transform.eulerAngles + (cam.orthographic ? " ortho size " + cam.orthographicSize.ToString("F1") : " fov " + cam.fieldOfView.ToString("F0")));
+                foreach (var c in cam.transform.children.Where(c => c.gameObject.activeSelf))
+                {
+                    DescribeObject(c.gameObject, sb, 1);
+                }
+                if (GL.LastVertices.Length > 0)
+                {
+                    sb.AppendLine("lines drawn: " + GL.LastVertices.Length / 2);
+                }
             }
             else
             {
@@ -254,7 +262,8 @@ namespace UnityEngine
             if (shown)
             {
                 string comps = string.Join(",", go.GetComponents<MonoBehaviour>().Select(c => c.GetType().Name));
-                sb.AppendLine(new string(' ', depth * 2) + go.name + " at " + go.transform.position + (comps.Length > 0 ? " [" + comps + "]" : ""));
+                var light = go.GetComponent<Light>();
+                sb.AppendLine(new string(' ', depth * 2) + go.name + " at " + go.transform.position + (comps.Length > 0 ? " [" + comps + "]" : "") + (light != null ? " light, shadow strength " + light.shadowStrength.ToString("0.###") : "") + (go.layer != 0 ? " layer " + LayerMask.LayerToName(go.layer) : "") + (go.tag != "Untagged" ? " tag " + go.tag : "") + DescribeRenderer(go.GetComponent<Renderer>()) + DescribeAnimation(go.GetComponent<Animation>()));
             }
             if (depth > 3)
             {
@@ -267,6 +276,30 @@ namespace UnityEngine
                     DescribeObject(c.gameObject, sb, shown ? depth + 1 : depth);
                 }
             }
+        }
+
+        /// <summary>
+        /// " not drawn" for a disabled renderer, then the properties that code set on its material.
+        /// </summary>
+        static string DescribeRenderer(Renderer r)
+        {
+            if (r == null)
+            {
+                return "";
+            }
+            var m = r.m_Materials.Length > 0 ? r.m_Materials[0] : null;
+            string s = r.enabled ? "" : " not drawn";
+            if (m != null && m.properties.Count > 0)
+            {
+                s += " material " + string.Join(", ", m.properties.Select(kv => kv.Key.Replace("_ST_", " ") + " " + (kv.Value is float f ? f.ToString("0.##") : kv.Value is Vector2 v ? "(" + v.x.ToString("F2") + ", " + v.y.ToString("F2") + ")" : kv.Value)));
+            }
+            return s;
+        }
+
+        static string DescribeAnimation(Animation a)
+        {
+            var on = a == null ? new string[0] : a.Cast<AnimationState>().Where(st => st.enabled).Select(st => st.name).ToArray();
+            return on.Length > 0 ? " playing " + string.Join(", ", on) : "";
         }
     }
 

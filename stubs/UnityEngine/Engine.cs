@@ -187,7 +187,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame: Start, FixedUpdate and physics, Update, coroutines and Invokes,
-        /// LateUpdate, end of frame, then the objects destroyed during it.
+        /// LateUpdate, rendering, end of frame, then the objects destroyed during it.
         /// </summary>
         public static void Step()
         {
@@ -215,6 +215,7 @@ namespace UnityEngine
             Coroutines.Run(Coroutines.Phase.Update);
             Lifecycle.Broadcast("LateUpdate");
             FrameHooks?.Invoke();
+            Render();
             Coroutines.Run(Coroutines.Phase.EndOfFrame);
             Input.EndFrame();
             FlushDestroyed();
@@ -224,6 +225,25 @@ namespace UnityEngine
         /// Per-frame work of the stand-ins (tweens, audio, animation, navigation).
         /// </summary>
         public static event Action FrameHooks;
+
+        /// <summary>
+        /// The render step: OnPostRender to the started scripts of each enabled camera; GL holds
+        /// what they draw in this frame.
+        /// </summary>
+        static void Render()
+        {
+            GL.NewFrame();
+            foreach (var cam in Camera.allCameras)
+            {
+                foreach (var mb in cam.GetComponents<MonoBehaviour>())
+                {
+                    if (mb.started && mb.isActiveAndEnabled)
+                    {
+                        Messages.Send(mb, "OnPostRender", null);
+                    }
+                }
+            }
+        }
 
         static void RunScheduled()
         {
@@ -393,6 +413,10 @@ namespace UnityEngine
             foreach (var go in objects.ToArray())
             {
                 go.destroyed = true;
+                foreach (var c in go.components)
+                {
+                    c.destroyed = true;
+                }
             }
             objects.Clear();
             destroyQueue.Clear();

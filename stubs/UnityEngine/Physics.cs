@@ -430,6 +430,15 @@ namespace UnityEngine
             return ba.Intersects(b.bounds);
         }
 
+        /// <summary>
+        /// The project's layer collision matrix: the UI layer meets only itself.
+        /// </summary>
+        static bool LayersMeet(Collider a, Collider b)
+        {
+            int la = a.gameObject.layer, lb = b.gameObject.layer;
+            return la == lb || la != 5 && lb != 5;
+        }
+
         static bool HasBody(Collider c)
         {
             return c is CharacterController || c.attachedRigidbody != null;
@@ -454,7 +463,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Collider a = live[i], b = live[j];
-                    if (!HasBody(a) && !HasBody(b) || SameBody(a, b))
+                    if (!HasBody(a) && !HasBody(b) || SameBody(a, b) || !LayersMeet(a, b))
                     {
                         continue;
                     }
@@ -539,7 +548,7 @@ namespace UnityEngine
             float allowed = dist;
             foreach (var c in Live())
             {
-                if (c == cc || c.m_IsTrigger || c.transform.IsChildOf(cc.transform) || cc.transform.IsChildOf(c.transform) && c is CharacterController)
+                if (c == cc || c.m_IsTrigger || !LayersMeet(c, cc) || c.transform.IsChildOf(cc.transform) || cc.transform.IsChildOf(c.transform) && c is CharacterController)
                 {
                     continue;
                 }
@@ -549,8 +558,17 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                // Minkowski sum: the controller's centre against the other box grown by its size.
-                var grown = new Bounds(other.center, other.size + start.size);
+                // Minkowski sum: the controller's centre against the other box grown by its size;
+                // a box only touched from the side across the motion does not block it.
+                Vector3 grownSize = other.size + start.size;
+                for (int i = 0; i < 3; i++)
+                {
+                    if (step[i] == 0f)
+                    {
+                        grownSize[i] -= 0.002f;
+                    }
+                }
+                var grown = new Bounds(other.center, grownSize);
                 if (grown.IntersectRay(new Ray(start.center, dir), out float t) && t < allowed)
                 {
                     allowed = Mathf.Max(0f, t - 0.001f);

@@ -738,6 +738,11 @@ namespace UnityEngine
         /// </summary>
         public static Vector3[] LastVertices { get; private set; } = new Vector3[0];
 
+        internal static void NewFrame()
+        {
+            LastVertices = new Vector3[0];
+        }
+
         public static void PushMatrix() { }
         public static void PopMatrix() { }
         public static void LoadOrtho() { }

@@ -144,6 +144,14 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded?.Invoke(s);
         }
 
+        /// <summary>
+        /// The root object then belongs to that scene and goes when it unloads.
+        /// </summary>
+        public static void MoveGameObjectToScene(GameObject go, Scene scene)
+        {
+            go.scene = scene;
+        }
+
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();

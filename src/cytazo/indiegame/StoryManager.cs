@@ -147,13 +147,13 @@ namespace cytazo.indiegame
 
             MBSingleton<UIManager>.Instance.ShowUI<UI_BlackScreen>(true);
             var timeLine = NGUITools.AddMissingComponent<SMTimeLine>(this.gameObject);
-            // The story is marked seen only once the timeline completes; a level-begin story does
-            // not invoke the callback here.
+            // The story is marked seen only once the timeline completes; a level-end story, or one
+            // that goes to the next level, calls back from the timer below instead.
             timeLine.Run(smAsset, () =>
             {
                 SaveDataHelper.SetBool(storyName, true);
 
-                if (smAsset.triggerType == TriggerType.Position)
+                if (smAsset.triggerType != TriggerType.LevelEnd && !smAsset.GotoNextLevel)
                 {
                     MBSingleton<UIManager>.Instance.ShowUI<UI_BlackScreen>(true);
                     onComplete?.Invoke();

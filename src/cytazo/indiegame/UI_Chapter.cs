@@ -72,9 +72,7 @@ namespace cytazo.indiegame
                0, 0.5f).SetEase(Ease.Linear));
             sequence.AppendCallback(() =>
             {
-                // This always closes the UI_Chapter type, not the Black or White subclass that was
-                // actually shown.
-                MBSingleton<UIManager>.Instance.CloseUI<UI_Chapter>(true);
+                MBSingleton<UIManager>.Instance.UnLoadUI(GetType().Name);
             });
         }
 

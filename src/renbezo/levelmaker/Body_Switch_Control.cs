@@ -287,7 +287,7 @@ namespace renbezo.levelmaker
         {
             //视野变化
             var cam = Helper.FindChildByName(RuntimeGlobalValue_C.FollowCameraObj.transform, "Camera_Effect02");
-            var material = cam.GetComponentInChildren<MeshRenderer>().material;
+            var material = cam.GetComponentInChildren<MeshRenderer>(true).material;
             if (b)
             {
                 // Scales the overlay width by aspect relative to 16:9, e.g. 2.0 aspect gives

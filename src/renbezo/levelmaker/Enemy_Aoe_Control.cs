@@ -75,8 +75,8 @@ namespace renbezo.levelmaker
             bornPos = this.transform.position;
             bornEuler = this.transform.eulerAngles;
 
-            // The agent starts stopped with no path; Searching later issues SetDestination, which
-            // gives it a path to follow.
+            // The agent starts stopped with no path; Searching and FollowTarget start it again with
+            // a destination.
             navMeshAgent = gameObject.AddMissingComponent< NavMeshAgent>();
             animController = gameObject.AddMissingComponent<AnimationController>();
             navMeshAgent.speed = GameSetting.Instance.aoeEnemyRunSpeed;
@@ -221,6 +221,7 @@ namespace renbezo.levelmaker
             while (Vector3.Distance(this.transform.position, bornPos) > 0.1f)
             {
                 navMeshAgent.speed = GameSetting.Instance.aoeEnemyWalkSpeed;
+                navMeshAgent.isStopped = false;
                 navMeshAgent.SetDestination(bornPos);
                 yield return new WaitForSeconds(searchInterval);
             }
@@ -347,6 +348,7 @@ namespace renbezo.levelmaker
                     }
 
                     navMeshAgent.speed = GameSetting.Instance.aoeEnemyRunSpeed;
+                    navMeshAgent.isStopped = false;
                     // The agent heads to the target's current position, repeated each
                     // searchInterval.
                     navMeshAgent.SetDestination(target.position);

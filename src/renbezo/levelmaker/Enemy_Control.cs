@@ -199,6 +199,7 @@ namespace renbezo.levelmaker
             while (Vector3.Distance(transform.position, bornPos) > 0.1f)
             {
                 navMeshAgent.speed = GameSetting.Instance.enemyWalkSpeed;
+                navMeshAgent.isStopped = false;
                 navMeshAgent.SetDestination(bornPos);
                 yield return new WaitForSeconds(searchInterval);
             }
@@ -318,6 +319,7 @@ namespace renbezo.levelmaker
                         curTween.Kill(false);
                     }
                     navMeshAgent.speed = GameSetting.Instance.enemyRunSpeed;
+                    navMeshAgent.isStopped = false;
                     navMeshAgent.SetDestination(target.position);
                 }
 

@@ -9,7 +9,7 @@ namespace renbezo.levelmaker
     {
         [SerializeField]
         public List<InteractItem> innerList = new List<InteractItem>();
-        public static string ItemFolder { get { return string.Empty; } }
+        public static string ItemFolder { get { return "Interact"; } }
         /// <summary>
         /// Name is a path under a Resources folder, without extension.
         /// </summary>

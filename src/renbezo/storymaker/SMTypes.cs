@@ -18,6 +18,10 @@ namespace renbezo.storymaker
         None,
     }
 
+    /// <summary>
+    /// None: the action's work ends with its duration. Loop: an animation or a sound goes on
+    /// looping until the story ends.
+    /// </summary>
     public enum SMLoopType
     {
         None,

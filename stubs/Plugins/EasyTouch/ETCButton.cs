@@ -86,12 +86,33 @@ public class ETCButton : MonoBehaviour
     static void RegisterCommand()
     {
         Engine.RegisterCommand("button", HoldCommand);
+        Engine.RegisterScreenReporter(sb =>
+        {
+            var shown = new System.Collections.Generic.List<string>();
+            foreach (var j in FindObjectsOfType<ETCJoystick>())
+            {
+                shown.Add(j.name);
+            }
+            foreach (var b in FindObjectsOfType<ETCButton>())
+            {
+                if (b.TakesInput)
+                {
+                    shown.Add(b.name);
+                }
+            }
+            if (shown.Count > 0)
+            {
+                sb.AppendLine("touch controls: " + string.Join(", ", shown));
+            }
+        });
     }
 
     /// <summary>
     /// button &lt;name&gt; &lt;seconds&gt;: holds the active button of that GameObject name for
     /// that many seconds of frames (one frame for 0), then releases it and runs one more frame.
-    /// The seconds are the last argument; the words before them are the name.
+    /// The seconds are the last argument; the words before them are the name. A last argument
+    /// "down" presses it and keeps it held while later commands run; "up" releases it, with one
+    /// frame.
     /// </summary>
     static void HoldCommand(string[] args)
     {
@@ -101,10 +122,11 @@ public class ETCButton : MonoBehaviour
             return;
         }
         string name = string.Join(" ", args, 0, args.Length - 1);
+        string last = args[args.Length - 1];
         ETCButton button = null;
         foreach (var b in FindObjectsOfType<ETCButton>())
         {
-            if (b.gameObject.name == name && b.TakesInput)
+            if (b.gameObject.name == name && (b.TakesInput || last == "up"))
             {
                 button = b;
                 break;
@@ -113,6 +135,15 @@ public class ETCButton : MonoBehaviour
         if (button == null)
         {
             Debug.LogError("button: no active button " + name);
+            return;
+        }
+        if (last == "down" || last == "up")
+        {
+            button.held = last == "down";
+            if (!button.held)
+            {
+                Engine.Step();
+            }
             return;
         }
         int frames = Mathf.Max(1, Mathf.CeilToInt(Engine.ParseFloat(args[args.Length - 1]) / Engine.FrameTime - 0.001f));

@@ -74,10 +74,20 @@ public class ETCJoystick : MonoBehaviour
 
     /// <summary>
     /// joystick &lt;x&gt; &lt;y&gt; &lt;seconds&gt;: holds the first active joystick at (x, y) for
-    /// that many seconds of frames, then releases it and runs one more frame.
+    /// that many seconds of frames, then releases it and runs one more frame. A last argument
+    /// "down" keeps it held while later commands run; `joystick up` releases it, with one frame.
     /// </summary>
     static void HoldCommand(string[] args)
     {
+        if (args.Length == 1 && args[0] == "up")
+        {
+            foreach (var j in FindObjectsOfType<ETCJoystick>())
+            {
+                j.held = false;
+            }
+            Engine.Step();
+            return;
+        }
         if (args.Length < 3)
         {
             Debug.LogError("usage: joystick <x> <y> <seconds>");
@@ -98,9 +108,13 @@ public class ETCJoystick : MonoBehaviour
             return;
         }
         var axis = new Vector2(Mathf.Clamp(Engine.ParseFloat(args[0]), -1f, 1f), Mathf.Clamp(Engine.ParseFloat(args[1]), -1f, 1f));
-        int frames = Mathf.Max(1, Mathf.CeilToInt(Engine.ParseFloat(args[2]) / Engine.FrameTime - 0.001f));
         stick.held = true;
         stick.heldAxis = axis;
+        if (args[2] == "down")
+        {
+            return;
+        }
+        int frames = Mathf.Max(1, Mathf.CeilToInt(Engine.ParseFloat(args[2]) / Engine.FrameTime - 0.001f));
         for (int i = 0; i < frames && !Engine.Quitting; i++)
         {
             Engine.Step();
