@@ -296,6 +296,9 @@ namespace UnityEngine
             return s;
         }
 
+        /// <summary>
+        /// " playing " and the states that play.
+        /// </summary>
         static string DescribeAnimation(Animation a)
         {
             var on = a == null ? new string[0] : a.Cast<AnimationState>().Where(st => st.enabled).Select(st => st.name).ToArray();
