@@ -53,12 +53,29 @@ namespace Tests
         }
 
         [Fact]
-        public void SameVersionOrAServerDownShowsNoUpdate()
+        public void SameVersionAnotherCodeOrNoServerShowNoUpdateAndBootGoesOn()
         {
             using (var run = new GameRun("1.0.0", "1"))
             {
+                Assert.Contains("UI_StartMenu", run.Play(ToMenu + "screen\n"));
+                run.SetVersion("1.1.0", "1", "101");
+                Assert.Contains("UI_StartMenu", run.Play(ToMenu + "screen\n"));
+                run.Server.Dispose();
                 string output = run.Play(ToMenu + "screen\n");
+                Assert.Contains("VersionInfo isNetworkError", output);
+                Assert.Contains("UI_StartMenu", output);
                 Assert.DoesNotContain("UI_Update", output);
+            }
+        }
+
+        [Fact]
+        public void TheInstallCheckIsRefusedByTheServerAndBootGoesOn()
+        {
+            using (var run = new GameRun())
+            {
+                string output = run.Play(ToMenu + "screen\n");
+                Assert.Contains("[GameServer] CONNECT huodong3.3839.com:443 -> 403 Forbidden", run.Server.Log);
+                Assert.DoesNotContain("UI_CheckInstall", output);
                 Assert.Contains("UI_StartMenu", output);
             }
         }

@@ -76,9 +76,14 @@ namespace Tests
             }
         }
 
-        public void SetVersion(string version, string forceUpdate)
+        public ProxyServer Server
         {
-            File.WriteAllText(VersionFile, "{\"code\":\"100\",\"result\":{\"msg\":\"new\",\"download_url\":\"http://huodong3.3839.com/download/latest.apk\",\"tiptxt\":\"\",\"force_update\":\"" + forceUpdate + "\",\"last_client_version\":\"" + version + "\"}}");
+            get { return server; }
+        }
+
+        public void SetVersion(string version, string forceUpdate, string code = "100")
+        {
+            File.WriteAllText(VersionFile, "{\"code\":\"" + code + "\",\"result\":{\"msg\":\"new\",\"download_url\":\"http://huodong3.3839.com/download/latest.apk\",\"tiptxt\":\"\",\"force_update\":\"" + forceUpdate + "\",\"last_client_version\":\"" + version + "\"}}");
         }
 
         /// <summary>

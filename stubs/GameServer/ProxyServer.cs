@@ -31,6 +31,11 @@ namespace GameServer
 
         public int Port { get; private set; }
 
+        /// <summary>
+        /// The requests served, a line each, as printed.
+        /// </summary>
+        public readonly System.Collections.Concurrent.ConcurrentQueue<string> Log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
         public string ProxyUrl
         {
             get { return "http://127.0.0.1:" + Port; }
@@ -93,7 +98,9 @@ namespace GameServer
                     }
                     string[] parts = requestLine.Split(' ');
                     var (status, reply) = Answer(parts[0], parts.Length > 1 ? parts[1] : "", body);
-                    Console.WriteLine("[GameServer] " + parts[0] + " " + (parts.Length > 1 ? parts[1] : "") + " -> " + status);
+                    string entry = "[GameServer] " + parts[0] + " " + (parts.Length > 1 ? parts[1] : "") + " -> " + status;
+                    Log.Enqueue(entry);
+                    Console.WriteLine(entry);
                     byte[] bytes = Encoding.UTF8.GetBytes(reply);
                     string head = "HTTP/1.1 " + status + "\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n";
                     stream.Write(Encoding.ASCII.GetBytes(head), 0, head.Length);

@@ -8,9 +8,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, Default = 0, PingPong = 4, ClampForever = 8, Clamp = 1 }
+    public enum WrapMode { Once = 1, Loop = 2, Default = 0, PingPong = 4, ClampForever = 8 }
 
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+    public enum AnimationBlendMode { Blend = 0 }
 
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
@@ -43,16 +43,6 @@ namespace UnityEngine
         {
             get { return m_WrapMode; }
             set { m_WrapMode = value; }
-        }
-
-        public bool legacy { get; set; } = true;
-
-        public float frameRate { get; set; } = 30f;
-
-        public AnimationEvent[] events
-        {
-            get { return m_Events.ToArray(); }
-            set { m_Events = value.ToList(); }
         }
 
         public void AddEvent(AnimationEvent evt)
@@ -90,12 +80,6 @@ namespace UnityEngine
             get { return length > 0f ? time / length : 0f; }
             set { time = value * length; }
         }
-
-        public float normalizedSpeed
-        {
-            get { return length > 0f ? speed / length : 0f; }
-            set { speed = value * length; }
-        }
     }
 
     public class Animation : Behaviour, IEnumerable, IEngineComponent
@@ -108,12 +92,6 @@ namespace UnityEngine
         readonly Queue<string> queued = new Queue<string>();
 
         static readonly List<Animation> playing = new List<Animation>();
-
-        public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
-        public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
-        public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-        public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
 
         static Animation()
         {
@@ -166,27 +144,10 @@ namespace UnityEngine
             return states.ToList().GetEnumerator();
         }
 
-        public int GetClipCount()
-        {
-            EnsureStates();
-            return states.Count;
-        }
-
         public AnimationClip GetClip(string name)
         {
             var s = this[name];
             return s == null ? null : s.clip;
-        }
-
-        public void AddClip(AnimationClip c, string newName)
-        {
-            EnsureStates();
-            AddState(c, newName);
-        }
-
-        public void RemoveClip(string name)
-        {
-            states.RemoveAll(s => s.name == name);
         }
 
         public bool isPlaying
@@ -204,20 +165,9 @@ namespace UnityEngine
             return s != null && s.enabled;
         }
 
-        public bool Play()
-        {
-            EnsureStates();
-            return m_Clip != null && Play(m_Clip.name);
-        }
-
         public bool Play(string animation)
         {
             return Play(animation, PlayMode.StopSameLayer);
-        }
-
-        public bool Play(PlayMode mode)
-        {
-            return m_Clip != null && Play(m_Clip.name, mode);
         }
 
         public bool Play(string animation, PlayMode mode)
@@ -249,7 +199,7 @@ namespace UnityEngine
         /// <summary>
         /// Blank clips: the fade is instant.
         /// </summary>
-        public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer)
+        public void CrossFade(string animation, float fadeLength, PlayMode mode = PlayMode.StopSameLayer)
         {
             var s = this[animation];
             if (s == null)
@@ -264,7 +214,7 @@ namespace UnityEngine
             }
         }
 
-        public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
+        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
         {
             var s = this[animation];
             if (s == null)
@@ -280,11 +230,6 @@ namespace UnityEngine
                 queued.Enqueue(animation);
             }
             return s;
-        }
-
-        public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
-        {
-            return CrossFadeQueued(animation, 0f, queue, mode);
         }
 
         public void Stop()
@@ -307,38 +252,11 @@ namespace UnityEngine
             }
         }
 
-        public void Rewind()
-        {
-            foreach (var s in states)
-            {
-                s.time = 0f;
-            }
-        }
-
-        public void Rewind(string name)
-        {
-            var s = this[name];
-            if (s != null)
-            {
-                s.time = 0f;
-            }
-        }
-
         /// <summary>
         /// Evaluates the pose at the states' times: blank clips have no pose, so nothing changes.
         /// </summary>
         public void Sample()
         {
-        }
-
-        public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
-        {
-            var s = this[animation];
-            if (s != null)
-            {
-                s.enabled = targetWeight > 0f;
-                s.weight = targetWeight;
-            }
         }
 
         void Tick()
@@ -446,49 +364,26 @@ namespace UnityEngine
         }
     }
 
-    public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
-
     /// <summary>
     /// Mecanim: a state is played by name; states are blank.
     /// </summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
         public string CurrentState { get; private set; }
-        public float speed { get; set; } = 1f;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
             CurrentState = stateName;
         }
-
-        public void CrossFade(string stateName, float transitionDuration, int layer = -1)
-        {
-            CurrentState = stateName;
-        }
-
-        public void SetTrigger(string name)
-        {
-            bools[name] = true;
-        }
-
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
     }
 
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+    public enum ParticleSystemStopBehavior { StopEmitting = 1 }
 
     public class ParticleSystem : Component, IEngineComponent
     {
         [SerializeField] internal float m_Duration = 1f;
         [SerializeField] internal bool m_Loop = true;
         [SerializeField] internal bool m_PlayOnAwake = true;
-        [SerializeField] internal Color m_StartColor = Color.white;
-        [SerializeField] internal float m_StartSize = 1f;
         bool m_Playing;
         bool m_Paused;
         float m_Time;
@@ -507,76 +402,9 @@ namespace UnityEngine
             Engine.ResetHooks += () => live.Clear();
         }
 
-        public struct MainModule
-        {
-            internal ParticleSystem ps;
-
-            public float duration { get { return ps.m_Duration; } set { ps.m_Duration = value; } }
-            public bool loop { get { return ps.m_Loop; } set { ps.m_Loop = value; } }
-            public bool playOnAwake { get { return ps.m_PlayOnAwake; } set { ps.m_PlayOnAwake = value; } }
-            public MinMaxGradient startColor { get { return new MinMaxGradient(ps.m_StartColor); } set { ps.m_StartColor = value.color; } }
-            public MinMaxCurve startSize { get { return new MinMaxCurve(ps.m_StartSize); } set { ps.m_StartSize = value.constant; } }
-        }
-
-        public struct MinMaxGradient
-        {
-            public Color color;
-
-            public MinMaxGradient(Color c)
-            {
-                color = c;
-            }
-
-            public static implicit operator MinMaxGradient(Color c)
-            {
-                return new MinMaxGradient(c);
-            }
-        }
-
-        public struct MinMaxCurve
-        {
-            public float constant;
-
-            public MinMaxCurve(float c)
-            {
-                constant = c;
-            }
-
-            public static implicit operator MinMaxCurve(float c)
-            {
-                return new MinMaxCurve(c);
-            }
-        }
-
-        public MainModule main
-        {
-            get { return new MainModule { ps = this }; }
-        }
-
         public bool isPlaying
         {
             get { return m_Playing && !m_Paused; }
-        }
-
-        public bool isPaused
-        {
-            get { return m_Paused; }
-        }
-
-        public bool isStopped
-        {
-            get { return !m_Playing; }
-        }
-
-        public float time
-        {
-            get { return m_Time; }
-            set { m_Time = value; }
-        }
-
-        public float duration
-        {
-            get { return m_Duration; }
         }
 
         IEnumerable<ParticleSystem> WithChildren(bool withChildren)
@@ -584,7 +412,7 @@ namespace UnityEngine
             return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         }
 
-        public void Play(bool withChildren = true)
+        public void Play(bool withChildren)
         {
             foreach (var p in WithChildren(withChildren))
             {
@@ -597,37 +425,13 @@ namespace UnityEngine
             }
         }
 
-        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
+        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
         {
             foreach (var p in WithChildren(withChildren))
             {
                 p.m_Playing = false;
                 p.m_Time = 0f;
             }
-        }
-
-        public void Pause(bool withChildren = true)
-        {
-            foreach (var p in WithChildren(withChildren))
-            {
-                p.m_Paused = true;
-            }
-        }
-
-        public void Clear(bool withChildren = true)
-        {
-        }
-
-        public void Simulate(float t, bool withChildren = true, bool restart = true)
-        {
-            foreach (var p in WithChildren(withChildren))
-            {
-                p.m_Time = restart ? t : p.m_Time + t;
-            }
-        }
-
-        public void Emit(int count)
-        {
         }
 
         void Tick()

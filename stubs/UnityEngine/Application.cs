@@ -11,17 +11,15 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16
+        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11
     }
 
     public enum SystemLanguage
     {
-        Chinese = 6, English = 10, Japanese = 22, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42
+        Chinese = 6, English = 10, Japanese = 22, ChineseSimplified = 40, ChineseTraditional = 41
     }
 
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
-
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum ThreadPriority { Low = 0, Normal = 2, High = 4 }
 
     public static class SleepTimeout
     {
@@ -96,19 +94,9 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isMobilePlatform
-        {
-            get { return true; }
-        }
-
         public static SystemLanguage systemLanguage
         {
             get { return SystemLanguage.ChineseSimplified; }
-        }
-
-        public static NetworkReachability internetReachability
-        {
-            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
         }
 
         public static string productName
@@ -131,14 +119,7 @@ namespace UnityEngine
             get { return Setting("applicationIdentifier", "com.company.game"); }
         }
 
-        public static string unityVersion
-        {
-            get { return "2019.4.0f1"; }
-        }
-
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         /// <summary>
         /// The installed package, as Android reports it.
@@ -215,9 +196,7 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi { get { return 440f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; } = true;
 
         /// <summary>
         /// The renderer stand-in: what the screen shows, as text.
@@ -313,26 +292,6 @@ namespace UnityEngine
             get { return "Adreno (TM) 640"; }
         }
 
-        public static string deviceModel
-        {
-            get { return "Android Phone"; }
-        }
-
-        public static string deviceName
-        {
-            get { return "android"; }
-        }
-
-        public static string operatingSystem
-        {
-            get { return "Android OS 10 / API-29"; }
-        }
-
-        public static int systemMemorySize
-        {
-            get { return 6144; }
-        }
-
         /// <summary>
         /// Stable for this data folder: a hash of persistentDataPath.
         /// </summary>
@@ -381,15 +340,6 @@ namespace UnityEngine
             }
         }
 
-        public static void SetInt(string key, int value) { Prefs[key] = (long)value; }
-        public static int GetInt(string key, int defaultValue = 0) { return Prefs.TryGetValue(key, out var v) && v is long l ? (int)l : defaultValue; }
-        public static void SetFloat(string key, float value) { Prefs[key] = (double)value; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Prefs.TryGetValue(key, out var v) && v is double d ? (float)d : defaultValue; }
-        public static void SetString(string key, string value) { Prefs[key] = value; }
-        public static string GetString(string key, string defaultValue = "") { return Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); }
-
         public static void DeleteAll()
         {
             Prefs.Clear();
@@ -407,7 +357,7 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
@@ -426,33 +376,15 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write("", message, LogType.Log); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: ", message, LogType.Warning); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write("Error: ", message, LogType.Error); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Write("Exception: ", e, LogType.Exception); }
 
         /// <summary>
         /// No pixels are drawn; debug lines are dropped.
         /// </summary>
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f)
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
         {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f)
-        {
-        }
-
-        public static void Assert(bool condition, object message = null)
-        {
-            if (!condition)
-            {
-                Write("Assertion failed: ", message ?? "", LogType.Assert);
-            }
         }
     }
 
@@ -479,22 +411,6 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header)
-        {
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -505,19 +421,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
         }
     }
 
@@ -545,13 +448,5 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class SelectionBaseAttribute : Attribute
     {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName)
-        {
-        }
     }
 }

@@ -13,16 +13,6 @@ namespace UnityEngine
         public int frequency { get; private set; } = 44100;
         public int channels { get; private set; } = 1;
 
-        public int samples
-        {
-            get { return (int)(length * frequency); }
-        }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return new AudioClip { m_Name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
-        }
-
         /// <summary>
         /// Reads the length from a RIFF/WAVE header: data size / (rate × channels × bytes).
         /// </summary>
@@ -65,10 +55,8 @@ namespace UnityEngine
         [SerializeField] internal AudioClip m_Clip;
         [SerializeField] internal bool m_Loop;
         [SerializeField] internal bool m_PlayOnAwake = true;
-        [SerializeField] internal float m_Volume = 1f;
         [SerializeField] internal float m_Pitch = 1f;
         [SerializeField] internal bool m_Mute;
-        [SerializeField] internal float m_SpatialBlend;
         bool m_Playing;
         bool m_Paused;
         float m_Time;
@@ -98,21 +86,11 @@ namespace UnityEngine
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
-        public float spatialBlend { get { return m_SpatialBlend; } set { m_SpatialBlend = value; } }
 
         public bool isPlaying
         {
             get { return m_Playing && !m_Paused || oneShots.Count > 0; }
-        }
-
-        public float time
-        {
-            get { return m_Time; }
-            set { m_Time = value; }
         }
 
         void Track()
@@ -135,11 +113,6 @@ namespace UnityEngine
             Track();
         }
 
-        public void PlayDelayed(float delay)
-        {
-            Play();
-        }
-
         public void PlayOneShot(AudioClip c, float volumeScale = 1f)
         {
             if (c == null)
@@ -156,16 +129,6 @@ namespace UnityEngine
             m_Paused = false;
             m_Time = 0f;
             oneShots.Clear();
-        }
-
-        public void Pause()
-        {
-            m_Paused = true;
-        }
-
-        public void UnPause()
-        {
-            m_Paused = false;
         }
 
         void Tick()

@@ -848,11 +848,6 @@ namespace UnityEngine
             entries.RemoveAll(e => e.target == (object)mb && (method == null || e.method == method));
         }
 
-        public static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return entries.Any(e => e.target == (object)mb && e.method == method);
-        }
-
         public static void Run()
         {
             foreach (var e in entries.ToArray())

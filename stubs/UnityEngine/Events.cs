@@ -5,7 +5,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [System.Serializable]
     public class UnityEvent
@@ -13,8 +12,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke()
         {
@@ -31,8 +28,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg0)
         {
@@ -46,13 +41,11 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : Behaviour
+    /// <summary>
+    /// src/ names this namespace in a using line but calls nothing from it, so it holds only this
+    /// type, which lets that using line compile.
+    /// </summary>
+    public class EventSystem
     {
-        public static EventSystem current { get; set; }
-
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
     }
 }

@@ -4,23 +4,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+    public enum NavMeshPathStatus { PathComplete = 0, PathInvalid = 2 }
 
     public class NavMeshPath
     {
         public Vector3[] corners { get; internal set; } = new Vector3[0];
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-
-        public void ClearCorners()
-        {
-            corners = new Vector3[0];
-        }
     }
 
     public static class NavMesh
     {
-        public const int AllAreas = -1;
-
         /// <summary>
         /// The straight line from the source to the target.
         /// </summary>
@@ -60,39 +53,12 @@ namespace UnityEngine.AI
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
         public float angularSpeed { get { return m_AngularSpeed; } set { m_AngularSpeed = value; } }
         public float acceleration { get { return m_Acceleration; } set { m_Acceleration = value; } }
-        public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
         public bool isStopped { get; set; }
         public bool updateRotation { get; set; } = true;
         public bool updatePosition { get; set; } = true;
-        public bool pathPending { get { return false; } }
         public Vector3 velocity { get; set; }
-
-        public bool hasPath
-        {
-            get { return hasPathValue; }
-        }
-
-        public Vector3 destination
-        {
-            get { return destinationValue; }
-            set { SetDestination(value); }
-        }
-
-        public float remainingDistance
-        {
-            get
-            {
-                if (!hasPathValue)
-                {
-                    return 0f;
-                }
-                Vector3 d = destinationValue - transform.position;
-                d.y = 0f;
-                return d.magnitude;
-            }
-        }
 
         public bool SetDestination(Vector3 target)
         {
@@ -109,12 +75,6 @@ namespace UnityEngine.AI
         {
             hasPathValue = false;
             velocity = Vector3.zero;
-        }
-
-        public void Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            ResetPath();
         }
 
         void Tick()
@@ -155,11 +115,9 @@ namespace UnityEngine.AI
     public class NavMeshObstacle : Behaviour
     {
         [SerializeField] internal Vector3 m_Size = Vector3.one;
-        [SerializeField] internal Vector3 m_Center = Vector3.zero;
         [SerializeField] internal bool m_Carving;
 
         public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public bool carving { get { return m_Carving; } set { m_Carving = value; } }
     }
 }

@@ -105,13 +105,6 @@ namespace UnityEngine
             task = Http.Send(new HttpRequestMessage(HttpMethod.Get, url), 0);
         }
 
-        public WWW(string url, WWWForm form)
-        {
-            this.url = url;
-            var msg = new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(form.fields) };
-            task = Http.Send(msg, 0);
-        }
-
         public string url { get; private set; }
         public ThreadPriority threadPriority { get; set; }
 
@@ -186,21 +179,6 @@ namespace UnityEngine
         }
     }
 
-    public class WWWForm
-    {
-        internal readonly Dictionary<string, string> fields = new Dictionary<string, string>();
-
-        public void AddField(string fieldName, string value)
-        {
-            fields[fieldName] = value;
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            fields[fieldName] = i.ToString();
-        }
-    }
-
     public class AssetBundle : Object
     {
         public Object mainAsset
@@ -245,11 +223,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] m_Data = new byte[0];
 
-        public byte[] data
-        {
-            get { return m_Data; }
-        }
-
         public string text
         {
             get { return Encoding.UTF8.GetString(m_Data).TrimStart('\uFEFF'); }
@@ -286,11 +259,6 @@ namespace UnityEngine.Networking
     {
         internal UnityWebRequest request;
 
-        public UnityWebRequest webRequest
-        {
-            get { return request; }
-        }
-
         public override bool isDone
         {
             get
@@ -316,10 +284,6 @@ namespace UnityEngine.Networking
             downloadHandler = new DownloadHandlerBuffer();
         }
 
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET)
-        {
-        }
-
         public string url { get; set; }
         public string method { get; set; }
         public int timeout { get; set; }
@@ -330,7 +294,6 @@ namespace UnityEngine.Networking
         public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
-        public float downloadProgress { get { return isDone ? 1f : 0f; } }
 
         public static UnityWebRequest Get(string uri)
         {
@@ -345,13 +308,6 @@ namespace UnityEngine.Networking
             string body = string.Join("&", formFields.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value ?? "")));
             var r = new UnityWebRequest(uri, kHttpVerbPOST);
             r.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(body)) { contentType = "application/x-www-form-urlencoded" };
-            return r;
-        }
-
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST);
-            r.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) { contentType = "application/x-www-form-urlencoded" };
             return r;
         }
 
@@ -410,10 +366,6 @@ namespace UnityEngine.Networking
             isHttpError = r.code >= 400;
             downloadHandler.isDone = true;
             isDone = true;
-        }
-
-        public void Abort()
-        {
         }
 
         public void Dispose()

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
@@ -136,11 +136,6 @@ namespace UnityEngine
             return Cloner.Instantiate(original, null, false, null, null);
         }
 
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, null, null);
-        }
-
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
         {
             return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
@@ -151,19 +146,9 @@ namespace UnityEngine
             return Cloner.Instantiate(original, null, true, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent);
         }
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
@@ -174,11 +159,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         public static Object FindObjectOfType(Type type)
@@ -300,21 +280,10 @@ namespace UnityEngine
             }
         }
 
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
-
         public Scene scene
         {
             get { return transform.root.gameObject.m_Scene; }
             internal set { m_Scene = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
         }
 
         public void SetActive(bool value)
@@ -355,18 +324,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components)
-            {
-                if (c.GetType().Name == type && !c.destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T GetComponent<T>()
         {
             object c = GetComponent(typeof(T));
@@ -383,7 +340,7 @@ namespace UnityEngine
             return GetComponents(typeof(T)).Cast<T>().ToArray();
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
+        public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             return GetComponentsInChildren(type, includeInactive).FirstOrDefault();
         }
@@ -394,7 +351,7 @@ namespace UnityEngine
             return c == null ? default(T) : (T)c;
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var list = new List<Component>();
             CollectInChildren(this, type, includeInactive, list);
@@ -438,17 +395,7 @@ namespace UnityEngine
             return c == null ? default(T) : (T)c;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parentInternal)
-            {
-                list.AddRange(t.m_GameObject.GetComponents<T>());
-            }
-            return list.ToArray();
-        }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!Messages.Send(this, methodName, value, true) && options == SendMessageOptions.RequireReceiver)
             {
@@ -461,7 +408,7 @@ namespace UnityEngine
             SendMessage(methodName, null, options);
         }
 
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
         {
             bool any = false;
             for (Transform t = transform; t != null; t = t.parentInternal)
@@ -474,23 +421,12 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, null, options);
-        }
-
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
-            bool any = Broadcast(this, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver)
+            if (!Broadcast(this, methodName, parameter) && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
         }
 
         static bool Broadcast(GameObject go, string methodName, object parameter)
@@ -539,44 +475,7 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
-            switch (type)
-            {
-                case PrimitiveType.Sphere:
-                    go.AddComponent<SphereCollider>();
-                    break;
-                case PrimitiveType.Capsule:
-                    go.AddComponent<CapsuleCollider>();
-                    break;
-                default:
-                    go.AddComponent<BoxCollider>();
-                    break;
-            }
-            return go;
-        }
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public class Component : Object
     {
@@ -604,30 +503,14 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return gameObject.tag == tag;
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return gameObject.GetComponents(type);
         }
 
         public T[] GetComponents<T>()
@@ -640,49 +523,14 @@ namespace UnityEngine
             return gameObject.GetComponentInChildren<T>(includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return gameObject.GetComponentInChildren(type, includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return gameObject.GetComponentsInChildren(type, includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return gameObject.GetComponentInParent<T>();
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return gameObject.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            gameObject.SendMessage(methodName, null, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObject.SendMessageUpwards(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObject.BroadcastMessage(methodName, parameter, options);
         }
     }
 
@@ -716,8 +564,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Coroutines.Start(this, routine, null);
@@ -773,41 +619,14 @@ namespace UnityEngine
             Invoker.Add(this, methodName, time, repeatRate);
         }
 
-        public void CancelInvoke()
-        {
-            Invoker.Cancel(this, null);
-        }
-
         public void CancelInvoke(string methodName)
         {
             Invoker.Cancel(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Invoker.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type);
-            Messages.Send(so, "Awake", null);
-            Messages.Send(so, "OnEnable", null);
-            return so;
-        }
-
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
     }
 
     /// <summary>

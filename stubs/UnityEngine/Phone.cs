@@ -34,11 +34,6 @@ namespace UnityEngine
             throw new AndroidJavaException("java.lang.NoSuchMethodError: no method " + methodName + " in " + className);
         }
 
-        public void Call(string methodName, params object[] args)
-        {
-            Call<object>(methodName, args);
-        }
-
         public virtual T GetStatic<T>(string fieldName)
         {
             throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName);

@@ -10,11 +10,7 @@ namespace UnityEngine
     [Flags]
     public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
-
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-
-    public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
+    public enum QueryTriggerInteraction { UseGlobal = 0, Collide = 2 }
 
     public abstract class Collider : Component
     {
@@ -53,26 +49,6 @@ namespace UnityEngine
         internal bool Active
         {
             get { return m_Enabled && !destroyed && gameObject != null && gameObject.activeInHierarchy; }
-        }
-
-        public Vector3 ClosestPoint(Vector3 position)
-        {
-            if (IsSphere(out var c, out var r))
-            {
-                Vector3 d = position - c;
-                return d.magnitude <= r ? position : c + d.normalized * r;
-            }
-            return bounds.ClosestPoint(position);
-        }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            return bounds.ClosestPoint(position);
-        }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Physics.RaycastCollider(this, ray, maxDistance, out hitInfo);
         }
     }
 
@@ -128,12 +104,15 @@ namespace UnityEngine
         public float height { get { return m_Height; } set { m_Height = value; } }
         public int direction { get { return m_Direction; } set { m_Direction = value; } }
 
+        /// <summary>
+        /// The box around the capsule along its axis (0 x, 1 y, 2 z).
+        /// </summary>
         public override Bounds bounds
         {
             get
             {
-                Vector3 size = Vector3.one * m_Radius * 2f;
-                size[m_Direction] = Mathf.Max(m_Height, m_Radius * 2f);
+                float d = m_Radius * 2f, h = Mathf.Max(m_Height, d);
+                Vector3 size = m_Direction == 0 ? new Vector3(h, d, d) : m_Direction == 1 ? new Vector3(d, h, d) : new Vector3(d, d, h);
                 return Physics.WorldBounds(transform, new Bounds(m_Center, size));
             }
         }
@@ -158,22 +137,15 @@ namespace UnityEngine
         [SerializeField] internal Vector3 m_Center = Vector3.zero;
         [SerializeField] internal float m_Radius = 0.5f;
         [SerializeField] internal float m_Height = 2f;
-        [SerializeField] internal float m_SlopeLimit = 45f;
-        [SerializeField] internal float m_StepOffset = 0.3f;
-        [SerializeField] internal float m_SkinWidth = 0.08f;
         internal float fallSpeed;
 
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
-        public float slopeLimit { get { return m_SlopeLimit; } set { m_SlopeLimit = value; } }
-        public float stepOffset { get { return m_StepOffset; } set { m_StepOffset = value; } }
-        public float skinWidth { get { return m_SkinWidth; } set { m_SkinWidth = value; } }
 
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
-        public bool detectCollisions { get; set; } = true;
 
         public override Bounds bounds
         {
@@ -251,78 +223,20 @@ namespace UnityEngine
         public CharacterController controller { get; internal set; }
         public Collider collider { get; internal set; }
         public Vector3 moveDirection { get; internal set; }
-
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return collider.transform; }
-        }
     }
 
     public class Rigidbody : Component
     {
         [SerializeField] internal bool m_IsKinematic;
         [SerializeField] internal bool m_UseGravity = true;
-        [SerializeField] internal float m_Mass = 1f;
-        [SerializeField] internal RigidbodyConstraints m_Constraints;
-        internal Vector3 m_Velocity;
 
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
         public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = value; } }
-        public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
-        public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-        public bool detectCollisions { get; set; } = true;
-
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
-        }
-
-        public void MoveRotation(Quaternion rot)
-        {
-            transform.rotation = rot;
-        }
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            if (m_IsKinematic)
-            {
-                return;
-            }
-            m_Velocity += mode == ForceMode.Impulse ? force / m_Mass : mode == ForceMode.VelocityChange ? force : force / m_Mass * Time.fixedDeltaTime;
-        }
-
-        public void Sleep()
-        {
-            m_Velocity = Vector3.zero;
-        }
-
-        public void WakeUp()
-        {
-        }
     }
 
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
 
         public GameObject gameObject
         {
@@ -332,11 +246,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return collider.transform; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider.attachedRigidbody; }
         }
     }
 
@@ -351,18 +260,11 @@ namespace UnityEngine
         {
             get { return collider == null ? null : collider.transform; }
         }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider == null ? null : collider.attachedRigidbody; }
-        }
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 4;
 
         static readonly List<Collider> colliders = new List<Collider>();
         static readonly HashSet<(Collider, Collider)> triggerPairs = new HashSet<(Collider, Collider)>();
@@ -650,7 +552,7 @@ namespace UnityEngine
             return n;
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask, QueryTriggerInteraction q)
         {
             var hits = new List<RaycastHit>();
             foreach (var c in Live())
@@ -663,39 +565,19 @@ namespace UnityEngine
             return hits.OrderBy(h => h.distance).ToArray();
         }
 
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
         {
             var hits = RaycastAll(ray, maxDistance, layerMask, q);
             hitInfo = hits.FirstOrDefault();
             return hits.Length > 0;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, q);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(ray, out _, maxDistance, layerMask);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
-        }
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
         {
             var result = new List<Collider>();
             foreach (var c in Live())
@@ -711,21 +593,6 @@ namespace UnityEngine
                 }
             }
             return result.ToArray();
-        }
-
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers)
-        {
-            var box = new Bounds(center, halfExtents * 2f);
-            return Live().Where(c => InMask(c, layerMask, QueryTriggerInteraction.UseGlobal) && c.bounds.Intersects(box)).ToArray();
-        }
-
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
-        {
-            return OverlapSphere(position, radius, layerMask).Length > 0;
-        }
-
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
-        {
         }
     }
 }

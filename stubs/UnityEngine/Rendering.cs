@@ -1,19 +1,12 @@
 // Stand-in of the Unity engine: cameras, lights, renderers, materials, shaders, textures, meshes,
 // render and quality settings, GL and Gizmos. No pixels are drawn: materials keep the properties set
 // on them and the `screen` command reports what is shown.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
-
-    public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+    public enum FogMode { Linear = 1, ExponentialSquared = 3 }
 
     public enum BlendWeights { OneBone = 1, TwoBones = 2, FourBones = 4 }
 
@@ -25,8 +18,6 @@ namespace UnityEngine
         [SerializeField] internal float m_Depth;
         [SerializeField] internal float m_NearClipPlane = 0.3f;
         [SerializeField] internal float m_FarClipPlane = 1000f;
-        [SerializeField] internal int m_CullingMask = -1;
-        [SerializeField] internal CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
         [SerializeField] internal Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
@@ -35,23 +26,11 @@ namespace UnityEngine
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
         public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
         public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
-        public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-        public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
 
         public float aspect
         {
             get { return (float)Screen.width / Screen.height; }
-        }
-
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return Screen.height; }
         }
 
         /// <summary>
@@ -65,19 +44,9 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current
-        {
-            get { return main; }
-        }
-
         public static Camera[] allCameras
         {
             get { return Object.FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray(); }
-        }
-
-        public static int allCamerasCount
-        {
-            get { return allCameras.Length; }
         }
 
         Vector3 ViewportToCameraSpace(Vector3 v)
@@ -92,37 +61,9 @@ namespace UnityEngine
             return transform.TransformPoint(ViewportToCameraSpace(v));
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            Vector3 l = transform.InverseTransformPoint(p);
-            float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * l.z;
-            float w = h * aspect;
-            if (h == 0f)
-            {
-                return new Vector3(0.5f, 0.5f, l.z);
-            }
-            return new Vector3((l.x / w + 1f) * 0.5f, (l.y / h + 1f) * 0.5f, l.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
-        }
-
         public Vector3 ScreenToViewportPoint(Vector3 s)
         {
             return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 v)
-        {
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
         public Ray ViewportPointToRay(Vector3 v)
@@ -140,31 +81,13 @@ namespace UnityEngine
         {
             return ViewportPointToRay(ScreenToViewportPoint(s));
         }
-
-        public void Render()
-        {
-        }
     }
 
     public class Light : Behaviour
     {
-        [SerializeField] internal LightType m_Type = LightType.Directional;
-        [SerializeField] internal Color m_Color = Color.white;
-        [SerializeField] internal float m_Intensity = 1f;
-        [SerializeField] internal float m_Range = 10f;
-        [SerializeField] internal float m_SpotAngle = 30f;
-        [SerializeField] internal LightShadows m_Shadows = LightShadows.None;
         [SerializeField] internal float m_ShadowStrength = 1f;
-        [SerializeField] internal int m_CullingMask = -1;
 
-        public LightType type { get { return m_Type; } set { m_Type = value; } }
-        public Color color { get { return m_Color; } set { m_Color = value; } }
-        public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
-        public float range { get { return m_Range; } set { m_Range = value; } }
-        public float spotAngle { get { return m_SpotAngle; } set { m_SpotAngle = value; } }
-        public LightShadows shadows { get { return m_Shadows; } set { m_Shadows = value; } }
         public float shadowStrength { get { return m_ShadowStrength; } set { m_ShadowStrength = value; } }
-        public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
     }
 
     public class Shader : Object
@@ -203,16 +126,6 @@ namespace UnityEngine
         {
             return ids.First(kv => kv.Value == id).Key;
         }
-
-        public bool isSupported
-        {
-            get { return true; }
-        }
-
-        public int renderQueue
-        {
-            get { return 2000; }
-        }
     }
 
     public class Material : Object
@@ -248,22 +161,10 @@ namespace UnityEngine
             set { m_Shader = value; }
         }
 
-        public int renderQueue
-        {
-            get { return m_RenderQueue < 0 ? 2000 : m_RenderQueue; }
-            set { m_RenderQueue = value; }
-        }
-
         public Color color
         {
             get { return GetColor("_Color"); }
             set { SetColor("_Color", value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
         }
 
         public Vector2 mainTextureOffset
@@ -288,40 +189,19 @@ namespace UnityEngine
             return properties.ContainsKey(name) || name == "_Color" || name == "_MainTex";
         }
 
-        public bool HasProperty(int id) { return HasProperty(Shader.IdToName(id)); }
         public void SetColor(string name, Color value) { properties[name] = value; }
         public void SetColor(int id, Color value) { SetColor(Shader.IdToName(id), value); }
         public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : Color.clear); }
-        public Color GetColor(int id) { return GetColor(Shader.IdToName(id)); }
         public void SetFloat(string name, float value) { properties[name] = value; }
-        public void SetFloat(int id, float value) { SetFloat(Shader.IdToName(id), value); }
         public float GetFloat(string name) { return Get(name, 0f); }
-        public float GetFloat(int id) { return GetFloat(Shader.IdToName(id)); }
-        public void SetInt(string name, int value) { properties[name] = (float)value; }
-        public int GetInt(string name) { return (int)GetFloat(name); }
-        public void SetVector(string name, Vector4 value) { properties[name] = value; }
-        public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
-        public void SetTexture(string name, Texture value) { properties[name] = value; }
-        public Texture GetTexture(string name) { return Get<Texture>(name, null); }
         public void SetTextureOffset(string name, Vector2 value) { properties[name + "_ST_offset"] = value; }
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_offset", Vector2.zero); }
         public void SetTextureScale(string name, Vector2 value) { properties[name + "_ST_scale"] = value; }
         public Vector2 GetTextureScale(string name) { return Get(name + "_ST_scale", Vector2.one); }
-        public void EnableKeyword(string keyword) { properties["keyword:" + keyword] = true; }
-        public void DisableKeyword(string keyword) { properties.Remove("keyword:" + keyword); }
-        public bool IsKeywordEnabled(string keyword) { return properties.ContainsKey("keyword:" + keyword); }
 
         public bool SetPass(int pass)
         {
             return true;
-        }
-
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            foreach (var kv in mat.properties)
-            {
-                properties[kv.Key] = kv.Value;
-            }
         }
     }
 
@@ -329,61 +209,14 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; }
     }
-
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture2D : Texture
     {
-        Color[] pixels;
-
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
-            pixels = new Color[width * height];
-        }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height)
-        {
-        }
-
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-
-        public void Apply()
-        {
-        }
-
-        public bool LoadImage(byte[] data)
-        {
-            return data != null && data.Length > 0;
-        }
-    }
-
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0)
-        {
-            return new RenderTexture(width, height, depthBuffer);
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp)
-        {
         }
     }
 
@@ -391,7 +224,6 @@ namespace UnityEngine
     {
         [SerializeField] internal Vector3[] m_Vertices = new Vector3[0];
         [SerializeField] internal int[] m_Triangles = new int[0];
-        [SerializeField] internal Vector2[] m_Uv = new Vector2[0];
         [SerializeField] internal Bounds m_Bounds;
 
         public Vector3[] vertices
@@ -402,28 +234,6 @@ namespace UnityEngine
                 m_Vertices = (Vector3[])value.Clone();
                 RecalculateBounds();
             }
-        }
-
-        public int[] triangles
-        {
-            get { return (int[])m_Triangles.Clone(); }
-            set { m_Triangles = (int[])value.Clone(); }
-        }
-
-        public Vector2[] uv
-        {
-            get { return (Vector2[])m_Uv.Clone(); }
-            set { m_Uv = (Vector2[])value.Clone(); }
-        }
-
-        public int vertexCount
-        {
-            get { return m_Vertices.Length; }
-        }
-
-        public int subMeshCount
-        {
-            get { return 1; }
         }
 
         public Bounds bounds
@@ -445,18 +255,6 @@ namespace UnityEngine
                 b.Encapsulate(v);
             }
             m_Bounds = b;
-        }
-
-        public void RecalculateNormals()
-        {
-        }
-
-        public void Clear()
-        {
-            m_Vertices = new Vector3[0];
-            m_Triangles = new int[0];
-            m_Uv = new Vector2[0];
-            m_Bounds = default(Bounds);
         }
 
         /// <summary>
@@ -486,29 +284,11 @@ namespace UnityEngine
             m_Triangles = tris.ToArray();
             RecalculateBounds();
         }
-
-        /// <summary>
-        /// A box mesh of the given bounds (the blank stand-in of a model's mesh).
-        /// </summary>
-        public static Mesh Box(Vector3 center, Vector3 size)
-        {
-            var m = new Mesh { m_Name = "Box" };
-            var e = size * 0.5f;
-            var list = new List<Vector3>();
-            for (int i = 0; i < 8; i++)
-            {
-                list.Add(center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z));
-            }
-            m.vertices = list.ToArray();
-            m.m_Triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
-            return m;
-        }
     }
 
     public struct CombineInstance
     {
         public Mesh mesh { get; set; }
-        public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
     }
 
@@ -521,39 +301,15 @@ namespace UnityEngine
             get { return m_Mesh; }
             set { m_Mesh = value; }
         }
-
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_Mesh == null)
-                {
-                    m_Mesh = new Mesh();
-                }
-                return m_Mesh;
-            }
-            set { m_Mesh = value; }
-        }
     }
 
     public class Renderer : Component, IEngineComponent
     {
         [SerializeField] internal bool m_Enabled = true;
         [SerializeField] internal Material[] m_Materials = new Material[0];
-        [SerializeField] internal int m_SortingOrder;
-        [SerializeField] internal bool m_ReceiveShadows = true;
-        [SerializeField] internal Rendering.ShadowCastingMode m_ShadowCastingMode = Rendering.ShadowCastingMode.On;
         internal bool instanced;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-        public bool receiveShadows { get { return m_ReceiveShadows; } set { m_ReceiveShadows = value; } }
-        public Rendering.ShadowCastingMode shadowCastingMode { get { return m_ShadowCastingMode; } set { m_ShadowCastingMode = value; } }
-
-        public bool isVisible
-        {
-            get { return m_Enabled && gameObject.activeInHierarchy; }
-        }
 
         /// <summary>
         /// The first use gives this renderer its own copies, as Unity does.
@@ -587,16 +343,6 @@ namespace UnityEngine
             {
                 m_Materials = value;
                 instanced = true;
-            }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return m_Materials.Length == 0 ? null : m_Materials[0]; }
-            set
-            {
-                m_Materials = new[] { value };
-                instanced = false;
             }
         }
 
@@ -635,53 +381,10 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         [SerializeField] internal Mesh m_SharedMesh;
-        [SerializeField] internal Transform[] m_Bones = new Transform[0];
-
-        public Mesh sharedMesh
-        {
-            get { return m_SharedMesh; }
-            set { m_SharedMesh = value; }
-        }
-
-        public Transform[] bones
-        {
-            get { return m_Bones; }
-            set { m_Bones = value; }
-        }
 
         public override Bounds bounds
         {
             get { return Physics.WorldBounds(transform, m_SharedMesh != null ? m_SharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one)); }
-        }
-
-        public void BakeMesh(Mesh mesh)
-        {
-            if (m_SharedMesh != null)
-            {
-                mesh.vertices = m_SharedMesh.vertices;
-                mesh.triangles = m_SharedMesh.triangles;
-            }
-        }
-    }
-
-    public class LineRenderer : Renderer
-    {
-        [SerializeField] internal Vector3[] m_Positions = new Vector3[0];
-
-        public int positionCount
-        {
-            get { return m_Positions.Length; }
-            set { Array.Resize(ref m_Positions, value); }
-        }
-
-        public void SetPosition(int index, Vector3 position)
-        {
-            m_Positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return m_Positions[index];
         }
     }
 
@@ -693,8 +396,6 @@ namespace UnityEngine
         public static float fogDensity { get; set; } = 0.01f;
         public static float fogStartDistance { get; set; }
         public static float fogEndDistance { get; set; } = 300f;
-        public static Color ambientLight { get; set; } = Color.gray;
-        public static Material skybox { get; set; }
     }
 
     public static class QualitySettings
@@ -702,24 +403,7 @@ namespace UnityEngine
         public static int pixelLightCount { get; set; } = 1;
         public static int masterTextureLimit { get; set; }
         public static BlendWeights blendWeights { get; set; } = BlendWeights.TwoBones;
-        public static int antiAliasing { get; set; }
-        public static int vSyncCount { get; set; }
-        public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
-
-        public static int GetQualityLevel()
-        {
-            return level;
-        }
-
-        static int level = 2;
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
-        {
-            level = index;
-        }
     }
-
-    public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
 
     /// <summary>
     /// Immediate-mode drawing: the lines of the current frame are kept so they can be reported.
@@ -727,8 +411,6 @@ namespace UnityEngine
     public static class GL
     {
         public const int LINES = 1;
-        public const int TRIANGLES = 4;
-        public const int QUADS = 7;
 
         static readonly List<Vector3> current = new List<Vector3>();
         static int mode;
@@ -745,8 +427,6 @@ namespace UnityEngine
 
         public static void PushMatrix() { }
         public static void PopMatrix() { }
-        public static void LoadOrtho() { }
-        public static void MultMatrix(Matrix4x4 m) { }
 
         public static void Begin(int m)
         {
@@ -761,11 +441,6 @@ namespace UnityEngine
         public static void Vertex(Vector3 v)
         {
             current.Add(v);
-        }
-
-        public static void Vertex3(float x, float y, float z)
-        {
-            current.Add(new Vector3(x, y, z));
         }
 
         public static void End()
@@ -784,12 +459,9 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 }
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
 }

@@ -18,11 +18,6 @@ namespace UnityEngine.SceneManagement
             get { return m_Name; }
         }
 
-        public bool isLoaded
-        {
-            get { return SceneManager.loaded.Contains(this); }
-        }
-
         public bool IsValid()
         {
             return handle != 0;
@@ -65,24 +60,9 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
 
-        public static int sceneCount
-        {
-            get { return loaded.Count; }
-        }
-
         public static Scene GetActiveScene()
         {
             return active;
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded)
-            {
-                return false;
-            }
-            active = scene;
-            return true;
         }
 
         public static Scene GetSceneByName(string name)
@@ -90,21 +70,11 @@ namespace UnityEngine.SceneManagement
             return loaded.FirstOrDefault(s => s.name == name);
         }
 
-        public static Scene GetSceneAt(int index)
-        {
-            return loaded[index];
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            Load(sceneName, mode);
-        }
-
         /// <summary>
         /// Completes on the next frame. Single mode destroys the objects of the other scenes that
         /// are not kept by DontDestroyOnLoad.
         /// </summary>
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
             Engine.Schedule(Time.time, () =>

@@ -1,12 +1,10 @@
 // Stand-in of the Unity engine: VideoPlayer. No frames are decoded: a player with a URL that exists
-// starts on the frame after Play and reports it through `started`.
+// starts on a frame after it is enabled (play on awake) and reports it through `started`.
 using System.IO;
 
 namespace UnityEngine.Video
 {
-    public enum VideoAspectRatio { NoScaling = 0, FitVertically = 1, FitHorizontally = 2, FitInside = 3, FitOutside = 4, Stretch = 5 }
-
-    public enum VideoSource { VideoClip = 0, Url = 1 }
+    public enum VideoAspectRatio { FitVertically = 1 }
 
     public class VideoPlayer : Behaviour, IEngineComponent
     {
@@ -14,7 +12,6 @@ namespace UnityEngine.Video
 
         [SerializeField] internal string m_Url = "";
         [SerializeField] internal bool m_PlayOnAwake = true;
-        [SerializeField] internal bool m_IsLooping;
         [SerializeField] internal VideoAspectRatio m_AspectRatio = VideoAspectRatio.FitVertically;
         bool pending;
 
@@ -22,10 +19,7 @@ namespace UnityEngine.Video
         public event EventHandler prepareCompleted;
 
         public string url { get { return m_Url; } set { m_Url = value; } }
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        public bool isLooping { get { return m_IsLooping; } set { m_IsLooping = value; } }
         public VideoAspectRatio aspectRatio { get { return m_AspectRatio; } set { m_AspectRatio = value; } }
-        public VideoSource source { get; set; } = VideoSource.Url;
         public bool isPlaying { get; private set; }
         public bool isPrepared { get; private set; }
 
@@ -38,17 +32,6 @@ namespace UnityEngine.Video
                     v.Tick();
                 }
             };
-        }
-
-        public void Play()
-        {
-            pending = true;
-        }
-
-        public void Stop()
-        {
-            pending = false;
-            isPlaying = false;
         }
 
         void Tick()

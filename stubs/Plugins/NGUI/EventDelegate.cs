@@ -29,12 +29,6 @@ public class EventDelegate
         {
         }
 
-        public Parameter(UnityEngine.Object obj, string field)
-        {
-            this.obj = obj;
-            this.field = field;
-        }
-
         internal object GetValue(Type expected)
         {
             object v = obj;
@@ -103,32 +97,6 @@ public class EventDelegate
     public EventDelegate(Callback call)
     {
         mCachedCallback = call;
-    }
-
-    public EventDelegate(MonoBehaviour target, string methodName)
-    {
-        mTarget = target;
-        mMethodName = methodName;
-    }
-
-    public MonoBehaviour target
-    {
-        get { return mTarget; }
-        set
-        {
-            mTarget = value;
-            mCachedCallback = null;
-        }
-    }
-
-    public string methodName
-    {
-        get { return mMethodName; }
-        set
-        {
-            mMethodName = value;
-            mCachedCallback = null;
-        }
     }
 
     /// <summary>
@@ -278,22 +246,6 @@ public class EventDelegate
         }
     }
 
-    public static bool IsValid(List<EventDelegate> list)
-    {
-        if (list == null)
-        {
-            return false;
-        }
-        foreach (var del in list)
-        {
-            if (del != null && del.isValid)
-            {
-                return true;
-            }
-        }
-        return false;
-    }
-
     /// <summary>
     /// Replaces the list's delegates with the callback.
     /// </summary>
@@ -307,38 +259,6 @@ public class EventDelegate
         list.Clear();
         list.Add(del);
         return del;
-    }
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        return Add(list, callback, false);
-    }
-
-    /// <summary>
-    /// Adds the callback unless the list already holds it.
-    /// </summary>
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-    {
-        if (list == null)
-        {
-            return null;
-        }
-        var del = new EventDelegate(callback);
-        foreach (var d in list)
-        {
-            if (del.SameAs(d))
-            {
-                return d;
-            }
-        }
-        del.oneShot = oneShot;
-        list.Add(del);
-        return del;
-    }
-
-    public static void Add(List<EventDelegate> list, EventDelegate ev)
-    {
-        Add(list, ev, ev != null && ev.oneShot);
     }
 
     /// <summary>

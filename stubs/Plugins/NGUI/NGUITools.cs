@@ -4,24 +4,6 @@ using UnityEngine;
 public static class NGUITools
 {
     /// <summary>
-    /// A new empty child of the parent, at its origin, on the parent's layer.
-    /// </summary>
-    public static GameObject AddChild(GameObject parent)
-    {
-        var go = new GameObject();
-        if (parent != null)
-        {
-            Transform t = go.transform;
-            t.SetParent(parent.transform, false);
-            t.localPosition = Vector3.zero;
-            t.localRotation = Quaternion.identity;
-            t.localScale = Vector3.one;
-            go.layer = parent.layer;
-        }
-        return go;
-    }
-
-    /// <summary>
     /// A copy of the prefab made a child of the parent, keeping the prefab's local position,
     /// rotation and scale; the copy's root takes the parent's layer. Its Awake runs once it is
     /// parented (not at all while the parent is inactive).
@@ -57,14 +39,6 @@ public static class NGUITools
     }
 
     /// <summary>
-    /// Whether the behaviour is alive, enabled and on an object active in the hierarchy.
-    /// </summary>
-    public static bool GetActive(Behaviour mb)
-    {
-        return mb != null && mb.enabled && mb.gameObject.activeInHierarchy;
-    }
-
-    /// <summary>
     /// The object's component of type T, added when it has none.
     /// </summary>
     public static T AddMissingComponent<T>(this GameObject go) where T : Component
@@ -75,14 +49,6 @@ public static class NGUITools
             comp = go.AddComponent<T>();
         }
         return comp;
-    }
-
-    /// <summary>
-    /// The component of type T of the component's object, added when it has none.
-    /// </summary>
-    public static T AddMissingComponent<T>(this Component comp) where T : Component
-    {
-        return comp.gameObject.AddMissingComponent<T>();
     }
 
     /// <summary>

@@ -8,19 +8,11 @@ using UnityEngine;
 /// </summary>
 public class UIButton : MonoBehaviour
 {
-    public enum State { Normal, Hover, Pressed, Disabled }
+    public enum State { Normal, Hover, Pressed }
 
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     [NonSerialized] State mState = State.Normal;
-
-    /// <summary>
-    /// The button's colour state (NGUI tints the button with it; nothing is drawn here).
-    /// </summary>
-    public State state
-    {
-        get { return isEnabled ? mState : State.Disabled; }
-    }
 
     /// <summary>
     /// Enabled and, when the object has a collider, the collider enabled. Setting it switches the

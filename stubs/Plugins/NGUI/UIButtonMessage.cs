@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class UIButtonMessage : MonoBehaviour
 {
-    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
+    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease }
 
     public GameObject target;
     public string functionName;
@@ -34,14 +34,6 @@ public class UIButtonMessage : MonoBehaviour
     void OnClick()
     {
         if (enabled && trigger == Trigger.OnClick)
-        {
-            Send();
-        }
-    }
-
-    void OnDoubleClick()
-    {
-        if (enabled && trigger == Trigger.OnDoubleClick)
         {
             Send();
         }

@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
+    public enum Arrangement { Horizontal }
 
     public Arrangement arrangement = Arrangement.Horizontal;
 

@@ -1,9 +1,8 @@
-// Stand-in of NGUI: UIRect, the base of widgets and panels (alpha, final alpha, anchor).
+// Stand-in of NGUI: UIRect, the base of widgets and panels (alpha, anchor).
 using UnityEngine;
 
 /// <summary>
-/// A widget or a panel: something with an alpha that multiplies with the alphas of the widgets
-/// and panels above it.
+/// A widget or a panel: something with an alpha.
 /// </summary>
 public abstract class UIRect : MonoBehaviour
 {
@@ -13,34 +12,6 @@ public abstract class UIRect : MonoBehaviour
     [SerializeField] protected Transform mAnchorTarget;
 
     public abstract float alpha { get; set; }
-
-    /// <summary>
-    /// The alpha times the final alpha of the nearest widget or panel above.
-    /// </summary>
-    public float finalAlpha
-    {
-        get
-        {
-            UIRect p = ParentRect;
-            return p == null ? alpha : p.finalAlpha * alpha;
-        }
-    }
-
-    internal UIRect ParentRect
-    {
-        get
-        {
-            for (Transform t = transform.parent; t != null; t = t.parent)
-            {
-                var r = t.GetComponent<UIRect>();
-                if (r != null)
-                {
-                    return r;
-                }
-            }
-            return null;
-        }
-    }
 
     /// <summary>
     /// Anchors the four sides to the object (stretches over it, in NGUI).

@@ -64,7 +64,7 @@ public class UIToggle : MonoBehaviour
     /// <summary>
     /// Sets the state; on a change, turns the rest of the group off and (with notify) runs onChange.
     /// </summary>
-    public void Set(bool state, bool notify = true)
+    public void Set(bool state, bool notify)
     {
         if (!mStarted)
         {

@@ -41,15 +41,6 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// How far the tween is, 0 (from) to 1 (to).
-    /// </summary>
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Mathf.Clamp01(value); }
-    }
-
     void Update()
     {
         DoUpdate();
@@ -137,17 +128,6 @@ public abstract class UITweener : MonoBehaviour
             mStarted = false;
         }
         DoUpdate();
-    }
-
-    /// <summary>
-    /// Back to the start of the current direction (factor 0 forward, 1 in reverse), sampled there;
-    /// the delay runs again.
-    /// </summary>
-    public void ResetToBeginning()
-    {
-        mStarted = false;
-        mFactor = amountPerDelta < 0f ? 1f : 0f;
-        Sample(mFactor, false);
     }
 
     /// <summary>
