@@ -172,5 +172,17 @@ namespace Tests
             Assert.NotNull(go.GetComponent<Wall_Control>());
             Assert.False(go.GetComponent<Collider>().isTrigger);
         }
+
+        [Fact]
+        public void AnItemTellsTheSideOfATallBoxThatAUnitTouches()
+        {
+            Engine.Reset();
+            var item = new GameObject("Item").AddComponent<ScenceInteractItem>();
+            item.colliderSize = new Vector3(1, 4, 1);
+            var unit = new GameObject("Unit", typeof(SphereCollider));
+            unit.transform.position = new Vector3(1, 0, 0);
+            item.SendMessage("OnTriggerEnter", unit.GetComponent<Collider>());
+            Assert.Equal(ScenceInteractItem.TouchSide.Right, item.touchSide);
+        }
     }
 }

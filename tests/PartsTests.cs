@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using cytazo.indiegame;
 using renbezo.levelmaker;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -68,6 +70,10 @@ namespace Tests
             lm.AddInteract(added);
             Assert.Equal("Model", added.child.name);
             Assert.Single(lm._scenceInteractList);
+            lm.transform.localScale = new Vector3(2, 2, 2);
+            added.UpdateData();
+            added.UpdateData();
+            Assert.Equal(Vector3.one, added.transform.localScale);
             lm.ClearAll();
             Engine.Step();
             Assert.True(added == null);
@@ -89,6 +95,67 @@ namespace Tests
                 Engine.Step();
             }
             Assert.Equal(new GameObject[] { null, null }, got);
+            helper.LoadScene("Level-1-1");
+            helper.LoadItem("EndPoint", got.Add);
+            for (int i = 0; i < 600 && got.Count < 3; i++)
+            {
+                Engine.Step();
+            }
+            Assert.False(helper.isLoading);
+            Assert.Equal(3, got.Count);
+        }
+
+        [Fact]
+        public void DownloadHelperLoadsItsSceneOnceThenTheItemsQueuedMeanwhile()
+        {
+            var go = new GameObject("LevelMaker");
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            go.SetActive(false);
+            var helper = go.AddComponent<DownloadHelper>();
+            helper.currentScene = "Level-1-1";
+            int loads = 0;
+            Action<Scene, LoadSceneMode> count = (_, _) => loads++;
+            SceneManager.sceneLoaded += count;
+            try
+            {
+                go.SetActive(true);
+                var got = new List<GameObject>();
+                helper.LoadItem("StartPoint", got.Add);
+                Engine.Run(1f);
+                Assert.Equal(1, loads);
+                Assert.NotNull(got.Single());
+                Assert.False(helper.isLoading);
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= count;
+            }
+        }
+
+        [Fact]
+        public void StarHeightsReadWithAPointOnACommaLocale()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var lm = new GameObject("LevelMaker").AddComponent<LevelMaker>();
+                lm.downloadHelper = lm.gameObject.AddComponent<DownloadHelper>();
+                var star = new InteractItem { type = InteractItemType.Star, scale = Vector3.one, simpleData2 = "2.5", simpleData3 = "0,-1.5,0" };
+                lm.InnerList = new List<InteractItem> { star };
+                var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Interact/Star"));
+                go.AddComponent<ScenceInteractItem>().InnerData = star;
+                foreach (var root in new[] { lm._scenceInteractList[0].transform, go.transform })
+                {
+                    var points = root.GetComponentsInChildren<Transform>();
+                    Assert.Equal(new Vector3(0, 2.5f, 0), points.Single(t => t.name == "Network_Point").localPosition);
+                    Assert.Equal(new Vector3(0, -1.5f, 0), points.Single(t => t.name == "Network_Point_Mirror").localPosition);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -104,6 +171,7 @@ namespace Tests
             Assert.False(dfm.IsDataExist("Level-9-2"));
             var loaded = dfm.GetData<InteractItem>("Level-9-1");
             Assert.Equal(files["Level-9-1"], IDataCell.SerializeList(loaded));
+            Assert.Equal(files["Level-9-1"], IDataCell.SerializeList(new List<InteractItem> { (InteractItem)MovingItem().Clone() }));
             Assert.Same(loaded[0], dfm.GetData<InteractItem>("Level-9-1")[0]);
             dfm.ClearCache();
             Assert.NotSame(loaded[0], dfm.GetData<InteractItem>("Level-9-1")[0]);

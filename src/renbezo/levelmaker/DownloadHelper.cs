@@ -33,7 +33,8 @@ namespace renbezo.levelmaker
         Queue<LoadData> downloadCache = new Queue<LoadData>();
         private void Start()
         {
-            if (!string.IsNullOrEmpty(this.currentScene))
+            // OnEnable has already begun (or finished) loading the scene when playing.
+            if (!string.IsNullOrEmpty(this.currentScene) && !isLoading && this.lastLevelName != this.currentScene)
             {
                 LoadScene(this.currentScene);
             }
@@ -65,7 +66,9 @@ namespace renbezo.levelmaker
                 if (!string.IsNullOrEmpty(www.error))
                 {
                     Debug.LogError(www.error);
-                    // On a failed download isLoading stays true and the callback never runs.
+                    // A failed download runs no callback, but frees the loader for queued items.
+                    isLoading = false;
+                    LoadQueued();
                     yield break;
                 }
                 yield return www.assetBundle;
@@ -84,9 +87,21 @@ namespace renbezo.levelmaker
             }
             isLoading = false;
             lastLevelName = name;
+            LoadQueued();
             if (callback != null)
             {
                 callback();
+            }
+        }
+        /// <summary>
+        /// Starts the first item queued while a scene loaded; OnLoadItem then loads the rest.
+        /// </summary>
+        void LoadQueued()
+        {
+            if (downloadCache.Count > 0)
+            {
+                var data = downloadCache.Dequeue();
+                StartCoroutine(this.OnLoadItem(data.name, data.callback));
             }
         }
         private string GetBackground()
@@ -156,10 +171,10 @@ namespace renbezo.levelmaker
             {
                 if (www != null)
                 {
-                    if (www.isDone)
+                    if (www.isDone && www.assetBundle != null)
                     {
-                        // Frees a finished bundle before disposing, so the next scene does not
-                        // conflict with it.
+                        // Frees a finished bundle that is still loaded before disposing, so the
+                        // next scene does not conflict with it.
                         www.assetBundle.Unload(false);
                     }
                     www.Dispose();

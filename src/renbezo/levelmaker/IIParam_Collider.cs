@@ -27,12 +27,12 @@ namespace renbezo.levelmaker
         public bool isTrigger = true;
         public override object Clone()
         {
-            // isTrigger is not copied here.
             var result = base.Clone() as IIParam_Collider;
             result.colliderType = this.colliderType;
             result.center = this.center;
             result.size = this.size;
             result.radius = this.radius;
+            result.isTrigger = this.isTrigger;
             return result;
         }
 

@@ -273,7 +273,8 @@ namespace renbezo.levelmaker
         public virtual object Clone()
         {
             var clone = Utility.CreateInteractItemParam(paramType);
-            return clone.Deserialize(innerJson);
+            // A parameter made in code was never deserialized, so it has no JSON to copy.
+            return innerJson == null ? clone : clone.Deserialize(innerJson);
         }
         public override Hashtable SerializeTable()
         {

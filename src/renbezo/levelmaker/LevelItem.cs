@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using renbezo.levelmaker;
@@ -92,7 +93,7 @@ namespace renbezo.levelmaker
         {
             _data.position = LMParent.transform.InverseTransformPoint(transform.position);
             _data.rotation = transform.rotation.eulerAngles;
-            _data.scale = transform.lossyScale;
+            _data.scale = transform.localScale;
             _data.parameters.Clear();
             if (enableCollider)
             {
@@ -117,7 +118,7 @@ namespace renbezo.levelmaker
             transform.position = LMParent.transform.TransformPoint(_data.position);
             transform.rotation = Quaternion.Euler(_data.rotation);
             transform.localScale = _data.scale;
-            if (resName != string.Empty)
+            if (_data.type != InteractItemType.None)
             {
                 LoadItem(resName);
             }
@@ -176,7 +177,7 @@ namespace renbezo.levelmaker
             }
             if (!enableCollider)
             {
-                Destroy(transform.GetComponent<Collider>());
+                DestroyImmediate(transform.GetComponent<Collider>());
             }
             OnReadSimpleData();
         }
@@ -190,7 +191,7 @@ namespace renbezo.levelmaker
             }
             else if (c.GetType() != typeof(T))
             {
-                Destroy(GetComponent<Collider>());
+                DestroyImmediate(GetComponent<Collider>());
                 c = gameObject.AddComponent<T>();
             }
             return c as T;
@@ -369,7 +370,7 @@ namespace renbezo.levelmaker
                 try
                 {
                     Transform tran = Helper.FindChildByName(transform, "Network_Point");
-                    float.TryParse(_data.simpleData2, out p);
+                    float.TryParse(_data.simpleData2, NumberStyles.Float, CultureInfo.InvariantCulture, out p);
                     tran.localPosition = new Vector3(0, p, 0);
                 }
                 catch (Exception)
@@ -382,7 +383,7 @@ namespace renbezo.levelmaker
                     Transform tran = Helper.FindChildByName(transform, "Network_Point_Mirror");
                     if (!string.IsNullOrEmpty(_data.simpleData3))
                     {
-                        var list = this._data.simpleData3.Split(',').Select(float.Parse).ToList();
+                        var list = this._data.simpleData3.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToList();
                         tran.localPosition = new Vector3(list[0], list[1], list[2]);
                     }
                     else

@@ -125,6 +125,7 @@ namespace renbezo.levelmaker
 
         public void ClearAll()
         {
+            ClearNull();
             _scenceInteractList.ForEach(obj =>
             {
                 Destroy(obj.gameObject);

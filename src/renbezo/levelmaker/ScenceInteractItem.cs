@@ -23,7 +23,7 @@ namespace renbezo.levelmaker
             // gives cos(45°) ≈ 0.707 for every face.
             var maxUDCos = Mathf.Cos(Mathf.Atan(colliderSize.z/colliderSize.y));
             var maxFBCos = Mathf.Cos(Mathf.Atan(colliderSize.y/colliderSize.z));
-            var maxRLCos = Mathf.Cos(Mathf.Atan(colliderSize.x/colliderSize.y));
+            var maxRLCos = Mathf.Cos(Mathf.Atan(colliderSize.y/colliderSize.x));
             // Faces are tested in order Up, Down, Forward, Back, Right, Left, and the first match
             // wins. If none matches, touchSide keeps its previous value.
             if (Vector3.Dot(tV, Vector3.up) > maxUDCos)
