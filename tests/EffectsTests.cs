@@ -163,5 +163,19 @@ namespace Tests
             Assert.Equal((0f, 0f), (timedMat.GetFloat("_Frame"), timedMat.GetFloat("_Ani_Switch")));
             Assert.Equal((7f, 1f), (untimedMat.GetFloat("_Frame"), untimedMat.GetFloat("_Ani_Switch")));
         }
+
+        [Fact]
+        public void AnOpenWhileTheEyeClosesOpensItAgain()
+        {
+            var eye = AssetPoolingBase<InteractAssetManager>.Instance.GetSII("EyeClosed");
+            eye.InnerData = new InteractItem { type = InteractItemType.EyeClosed, scale = Vector3.one, simpleData = "4" };
+            var mat = eye.GetComponentInChildren<MeshRenderer>().material;
+            eye.GetComponent<EyeClosed_Control>().Open();
+            Engine.Run(4.5f);
+            Assert.InRange(mat.GetFloat("_Frame"), 1f, 6f);
+            eye.GetComponent<EyeClosed_Control>().Open();
+            Engine.Run(3.5f);
+            Assert.Equal((7f, 1f), (mat.GetFloat("_Frame"), mat.GetFloat("_Ani_Switch")));
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using cytazo.indiegame;
@@ -143,6 +144,92 @@ namespace Tests
     [Collection("Engine")]
     public class MechanicsRulesTests
     {
+        /// <summary>
+        /// A level as the game starts it: settings, pools, the HUD and the start point.
+        /// </summary>
+        static void Level()
+        {
+            Engine.Reset();
+            GameSetting.Instance.Load();
+            // A level whose chapter adds nothing to the camera or the player.
+            RuntimeGlobalValue.CurrentLevelName = "Level-4-1";
+            AssetPoolingBase<AudioAssetManager>.Instance.InitPool(5);
+            AssetPoolingBase<EffectAssetManager>.Instance.InitPool();
+            AssetPoolingBase<InteractAssetManager>.Instance.InitPool();
+            Engine.Step();
+            new GameObject("UIRootAnchor", typeof(UIRoot)).layer = 5;
+            MBSingleton<UIManager>.Instance.ShowUI<UI_Main>();
+            Item(InteractItemType.StartPoint, Vector3.zero, "1");
+        }
+
+        /// <summary>
+        /// An item with its data set as the level data sets it.
+        /// </summary>
+        static ScenceInteractItem Item(InteractItemType type, Vector3 position, string data, string data2 = null)
+        {
+            var item = MBSingleton<ScenceInteractObjectManager>.Instance.CreatItem(type, position);
+            item.InnerData = new InteractItem { type = type, position = position, scale = Vector3.one, simpleData = data, simpleData2 = data2 };
+            return item;
+        }
+
+        /// <summary>
+        /// The player as the level makes it, placed at the start point.
+        /// </summary>
+        static PlayerBehaviour Player()
+        {
+            var player = AssetPoolingBase<PlayerAssetManager>.Instance.CreateLocalPlayer("Girl", typeof(PawnSimple), typeof(ScenceInteractReceiver), typeof(PathFinding), typeof(PlayerBehaviour));
+            Engine.Run(0.5f);
+            return player.GetComponent<PlayerBehaviour>();
+        }
+
+        [Fact]
+        public void TheSoulSwitchTakesItsCameraPointAlikeOnACommaLocale()
+        {
+            Level();
+            var soulSwitch = Item(InteractItemType.BodySwitch, new Vector3(0, 0, 2), "b1", "1.5,0,-4.5").GetComponent<BodySwitch_Control>();
+            Item(InteractItemType.Body, new Vector3(0, 0, -4), "b1");
+            var pb = Player();
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                soulSwitch.TriggerIn(pb);
+                pb.OnABtnUp();
+                Engine.Run(10);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal(new Vector3(1.5f, 0, -4.5f), GameObject.Find("moveObj").transform.position);
+        }
+
+        [Fact]
+        public void DyingMidPushEndsThePushSoTheBoxCanBePushedAfterTheRestart()
+        {
+            Level();
+            var item = AssetPoolingBase<InteractAssetManager>.Instance.GetSII("ColorBox");
+            item.InnerData = new InteractItem { type = InteractItemType.ColorBox, position = new Vector3(0, 0, 2), scale = Vector3.one, simpleData = "b", simpleData2 = "1", simpleData3 = "255,0,0,255" };
+            var box = item.GetComponent<ColorBox_Control>();
+            var pb = Player();
+            box.TriggerIn(pb);
+            pb.OnABtnDown();
+            Engine.Run(2);
+            Assert.NotNull(box.GetComponent<CharacterController>());
+            pb.SwicthTo((int)UnitStateType.Death);
+            Engine.Run(0.1f);
+            Assert.Null(box.GetComponent<CharacterController>());
+
+            // The restart ends and begins the level's items again, with a new player.
+            box.End();
+            item.InnerData = item.InnerData;
+            Object.Destroy(pb.gameObject);
+            pb = Player();
+            box.TriggerIn(pb);
+            pb.OnABtnDown();
+            Assert.False(pb.PawnContorl.EnableRotation);
+        }
+
         [Fact]
         public void WallBorderPlacesTheCornersAndSwapsTheWallOnlyWhenTheFadeEnds()
         {

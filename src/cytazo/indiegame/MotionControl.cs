@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using DG.Tweening;
 using renbezo.levelmaker;
@@ -123,7 +124,7 @@ namespace cytazo.indiegame
             angles.Clear();
             foreach (var angle in sAngle)
             {
-                angles.Enqueue(float.Parse(angle));
+                angles.Enqueue(float.Parse(angle, CultureInfo.InvariantCulture));
             }
 
             animController.CrossAnimation("Standby", WrapMode.Loop, 0, 0.5f, 1);

@@ -1,6 +1,7 @@
 using cytazo.indiegame;
 using DG.Tweening;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using System.Linq;
 
@@ -247,7 +248,7 @@ namespace renbezo.levelmaker
                         // "1,0,2.5".
                         if (!string.IsNullOrEmpty(ownerSII.InnerData.simpleData2))
                         {
-                            var param = ownerSII.InnerData.simpleData2.Split(',').Select(float.Parse).ToList();
+                            var param = ownerSII.InnerData.simpleData2.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToList();
                             camTargetTo = new Vector3(param[0], param[1], param[2]);
                         }
 

@@ -210,10 +210,13 @@ namespace renbezo.levelmaker
 
         void SetFloatAVisible(bool b)
         {
-            if (floatText)
+            // Only a change restarts the hop, so the calls OnCheckPosition makes every frame
+            // leave it playing; Restart puts the prompt back at its start height first.
+            if (floatText && floatText.gameObject.activeSelf != b)
             {
                 if (curTween_text!=null)
                 {
+                    curTween_text.Restart();
                     curTween_text.Kill();
                 }
                 floatText.gameObject.SetActive(b);
@@ -525,10 +528,22 @@ namespace renbezo.levelmaker
                 return;
             }
             // If the player dies mid-push, pushing stops and the box no longer follows that
-            // player.
+            // player; the push is wound down as OnPushOff does, so the box can be pushed again.
             if (target_ub.FSM.CurrentStateId == (int)UnitStateType.Die)
             {
                 StopAllCoroutines();
+                if (inAnimation || inAnimationEnd)
+                {
+                    AssetPoolingBase<AudioAssetManager>.Instance.Stop("tuixiangzi");
+                    if (moveControl)
+                    {
+                        Destroy(moveControl);
+                    }
+                    target_ub.AnimStats.RemoveIgnore("Run", "Go");
+                    inAnimation = false;
+                    inAnimationEnd = false;
+                    pushCoroutine = null;
+                }
                 target_ub = null;
             }
         }

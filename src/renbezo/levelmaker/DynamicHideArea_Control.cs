@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using DG.Tweening;
 using cytazo.indiegame;
@@ -28,10 +29,10 @@ namespace renbezo.levelmaker
             // simpleData is "begin,stay,hide,anim" in seconds; fewer than four parts throws, and a
             // part that fails to parse becomes 0.
             string[] strs = ownerSII.InnerData.simpleData.Split(',');
-            float.TryParse(strs[0], out beginTime);
-            float.TryParse(strs[1], out stayTime);
-            float.TryParse(strs[2], out hideTime);
-            float.TryParse(strs[3], out animTime);
+            float.TryParse(strs[0], NumberStyles.Float, CultureInfo.InvariantCulture, out beginTime);
+            float.TryParse(strs[1], NumberStyles.Float, CultureInfo.InvariantCulture, out stayTime);
+            float.TryParse(strs[2], NumberStyles.Float, CultureInfo.InvariantCulture, out hideTime);
+            float.TryParse(strs[3], NumberStyles.Float, CultureInfo.InvariantCulture, out animTime);
             OnBegin();
         }
 
@@ -55,7 +56,7 @@ namespace renbezo.levelmaker
             {
                 // Only the first material's tweens change the hiding state, so the update runs
                 // once per cycle and not once per material.
-                AlphaAnim(matList[i], 1f, beginTime, i == 0);
+                AlphaAnim(matList[i], maxValue, beginTime, i == 0);
             }
         }
         void ResetColor()

@@ -4,6 +4,7 @@ using UnityEngine.AI;
 using DG.Tweening;
 using cytazo.indiegame;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace renbezo.levelmaker
@@ -242,7 +243,7 @@ namespace renbezo.levelmaker
             }
             else
             {
-                var speed = float.Parse(ownerSII.InnerData.simpleData);
+                var speed = float.Parse(ownerSII.InnerData.simpleData, CultureInfo.InvariantCulture);
                 var type = ownerSII.InnerData.simpleData2;
 
                 StandRotateControl standRotateCtrl = gameObject.AddMissingComponent<StandRotateControl>();
@@ -274,11 +275,11 @@ namespace renbezo.levelmaker
             // 2. 设置射线检测的层级
             int eyeLayer = 1 << 11 | 1 << 9 | 1 << 0;
             RaycastHit hit;
-            // With 90 degrees and 30 rays, the rays are 3 degrees apart. i stops below 30, so the
-            // last ray is at 87 degrees and the right edge is not checked.
+            // With 90 degrees and 30 steps, the rays are 3 degrees apart. i runs to 30, so the
+            // last ray is at 90 degrees and the right edge is checked too.
             float dir_interval = lookAngle / SearchDensity;
             Transform playerTransform = null;
-            for (int i = 0; i < SearchDensity; i++)
+            for (int i = 0; i <= SearchDensity; i++)
             {
                 var angle = i * dir_interval;
                 Vector3 rayDirection = Quaternion.Euler(0, angle, 0) * baseDirection;

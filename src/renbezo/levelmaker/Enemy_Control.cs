@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using cytazo.indiegame;
 using UnityEngine;
@@ -218,7 +219,7 @@ namespace renbezo.levelmaker
             {
                 // Without a move path, simpleData must parse as a float or float.Parse throws
                 // here.
-                float h = float.Parse(ownerSII.InnerData.simpleData);
+                float h = float.Parse(ownerSII.InnerData.simpleData, CultureInfo.InvariantCulture);
                 string dir = ownerSII.InnerData.simpleData2;
                 StandRotateControl s = gameObject.AddMissingComponent<StandRotateControl>();
                 s.Rotate(h, dir);
@@ -237,8 +238,8 @@ namespace renbezo.levelmaker
         }
 
         /// <summary>
-        /// Casts SearchDensity rays across a lookAngle fan centered on forward at eye height; 90 /
-        /// 30 gives one ray every 3 degrees from -45.
+        /// Casts SearchDensity + 1 rays across a lookAngle fan centered on forward at eye height;
+        /// 90 / 30 gives one ray every 3 degrees from -45 to 45.
         /// </summary>
         private Transform GetEyeTarget()
         {
@@ -260,7 +261,7 @@ namespace renbezo.levelmaker
 
             Transform target = null;
 
-            for (int i = 0; i < SearchDensity; i++)
+            for (int i = 0; i <= SearchDensity; i++)
             {
                 Vector3 dir = Quaternion.Euler(0, i * deltaAngle, 0) * startDir;
 

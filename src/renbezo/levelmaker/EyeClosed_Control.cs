@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 namespace renbezo.levelmaker
@@ -24,17 +25,21 @@ namespace renbezo.levelmaker
             eyeMat.SetFloat("_Ani_Switch", 0);
             isOpened = false;
             closeTimer = null;
-            float.TryParse(item.InnerData.simpleData, out eyeOpenTime);
+            float.TryParse(item.InnerData.simpleData, NumberStyles.Float, CultureInfo.InvariantCulture, out eyeOpenTime);
         }
 
         public void Open()
         {
+            // The eye counts as opened from the start of its opening, so a second Open starts no
+            // second animation; during a close it opens again from the frame reached.
             if (!isOpened)
             {
-                StartCoroutine(OnEyeAnim(frameMin, frameMax, GameSetting.Instance.eyeAnimTime));
+                isOpened = true;
+                StartCoroutine(OnEyeAnim(eyeMat.GetFloat("_Frame"), frameMax, GameSetting.Instance.eyeAnimTime));
             }
 
-            // Each Open restarts the close timer, so repeated sounds keep the eye open longer.
+            // Each Open restarts the close timer, so repeated sounds keep the eye open longer;
+            // stopping the timer also stops a close animation under way.
             if (closeTimer != null)
             {
                 StopCoroutine(closeTimer);
@@ -86,7 +91,8 @@ namespace renbezo.levelmaker
         {
             yield return new WaitForSeconds(waitTime);
 
-            yield return StartCoroutine(OnEyeAnim(frameMax, frameMin, 1f));
+            isOpened = false;
+            yield return OnEyeAnim(frameMax, frameMin, 1f);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using renbezo.levelmaker;
@@ -369,7 +370,7 @@ namespace renbezo.levelmaker
                 try
                 {
                     Transform tran = Helper.FindChildByName(transform, "Network_Point");
-                    float.TryParse(_data.simpleData2, out p);
+                    float.TryParse(_data.simpleData2, NumberStyles.Float, CultureInfo.InvariantCulture, out p);
                     tran.localPosition = new Vector3(0, p, 0);
                 }
                 catch (Exception)
@@ -382,7 +383,7 @@ namespace renbezo.levelmaker
                     Transform tran = Helper.FindChildByName(transform, "Network_Point_Mirror");
                     if (!string.IsNullOrEmpty(_data.simpleData3))
                     {
-                        var list = this._data.simpleData3.Split(',').Select(float.Parse).ToList();
+                        var list = this._data.simpleData3.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToList();
                         tran.localPosition = new Vector3(list[0], list[1], list[2]);
                     }
                     else

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using cytazo.indiegame;
 using UnityEngine;
 
@@ -44,7 +45,7 @@ namespace renbezo.levelmaker
         {
             base.Begin(item);
             // Unparsable range leaves effectRange 0, so no eye opens.
-            float.TryParse(item.InnerData.simpleData, out effectRange);
+            float.TryParse(item.InnerData.simpleData, NumberStyles.Float, CultureInfo.InvariantCulture, out effectRange);
             // Only the string "0" hides the first child; any other value shows it.
             isVisible = ownerSII.InnerData.simpleData2 == "0" ? false : true;
 

@@ -36,6 +36,7 @@ namespace renbezo.levelmaker
         public override void End()
         {
             base.End();
+            CancelInvoke("InitSlates");
             StopCoroutine("OnFlashStars");
             stepOnRecords.Clear();
             stars.Clear();
@@ -102,16 +103,16 @@ namespace renbezo.levelmaker
         }
 
         /// <summary>
-        /// Called by a plate once its press animation finishes. Ids are joined with no separator,
-        /// so "1","23" and "12","3" both make "123".
+        /// Called by a plate once its press animation finishes. Ids are joined with commas, so
+        /// "1","23" and "12","3" stay apart.
         /// </summary>
         public void RecordStepId(string id)
         {
             stepOnRecords.Add(id);
             // The record is only cleared in OnSwitch or End, so one wrong step keeps the joined
             // strings unequal from then on.
-            var str1 = string.Join(string.Empty, stepOnRecords.ToArray());
-            var str2 = string.Join(string.Empty, switchIds.ToArray());
+            var str1 = string.Join(",", stepOnRecords.ToArray());
+            var str2 = string.Join(",", switchIds.ToArray());
 
             if (str1 == str2)
             {

@@ -1,5 +1,6 @@
 namespace renbezo.levelmaker
 {
+    using System.Globalization;
     using System.Linq;
     using UnityEngine;
     using DG.Tweening;
@@ -22,7 +23,7 @@ namespace renbezo.levelmaker
             // A failed parse leaves id at 0 and head at 0.
             int.TryParse(ownerSII.InnerData.simpleData, out id);
             float head = 0;
-            float.TryParse(ownerSII.InnerData.simpleData2, out head);
+            float.TryParse(ownerSII.InnerData.simpleData2, NumberStyles.Float, CultureInfo.InvariantCulture, out head);
             Transform point = Helper.FindChildByName(transform, "Network_Point");
             point.localPosition = new Vector3(0, head, 0);
             pointMesh = Helper.FindChildByName(transform, "Network_Point_Mirror").GetComponent<MeshRenderer>();
@@ -30,7 +31,7 @@ namespace renbezo.levelmaker
             {
                 // simpleData3 must be three comma-separated floats. Fewer values throw on
                 // indexing, and a non-number throws in float.Parse.
-                var pos = ownerSII.InnerData.simpleData3.Split(',').Select(float.Parse).ToList();
+                var pos = ownerSII.InnerData.simpleData3.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToList();
 
                 pointMesh.transform.localPosition = new Vector3(pos[0], pos[1], pos[2]);
             }
@@ -52,8 +53,9 @@ namespace renbezo.levelmaker
 
         public void Flash()
         {
-            // Fades to 0 and back over one second in total. A new Flash replaces curTween without
-            // killing the previous tween.
+            // Fades to 0 and back over one second in total. A new Flash first completes the
+            // previous tween, which puts the colour back.
+            if (curTween != null) curTween.Kill(true);
             curTween = pointMesh.material.DOFade(0, "_TintColor", 0.5f).SetLoops(2, LoopType.Yoyo);
         }
     }

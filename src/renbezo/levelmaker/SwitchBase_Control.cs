@@ -111,9 +111,9 @@ namespace renbezo.levelmaker
             MBSingleton<UIManager>.Instance.CloseUI<UI_Main>();
             PauseAllEnemy(true);
 
-            // A local offset of -0.8 on x. The player's world y is passed in local space, so this
-            // only keeps their height when the switch sits at y 0 with no tilt.
-            var switchPos = transform.TransformPoint(new Vector3(-0.8f, pb.transform.position.y, 0));
+            // A local offset of -0.8 on x, at the player's own height.
+            var switchPos = transform.TransformPoint(new Vector3(-0.8f, 0, 0));
+            switchPos.y = pb.transform.position.y;
             pb.AnimStats.PlayUnScale("Go", WrapMode.Once);
             curTween = pb.transform.DOLookAt(switchPos, Singleton<GameSetting>.Instance.playerTurnSpeed)
                 .SetEase(Ease.Linear)

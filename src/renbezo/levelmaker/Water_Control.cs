@@ -1,5 +1,6 @@
 namespace renbezo.levelmaker
 {
+    using System.Collections.Generic;
     using UnityEngine;
     using DG.Tweening;
     using cytazo.indiegame;
@@ -14,13 +15,13 @@ namespace renbezo.levelmaker
         public override void End()
         {
             base.End();
+            saveEffect.Clear();
         }
 
         /// <summary>
-        /// Holds one unit's previous effects. Two units inside at once would overwrite each other's
-        /// saved values.
+        /// Holds each unit's previous effects while it is inside.
         /// </summary>
-        private string[] saveEffect = new string[2] { string.Empty, string.Empty };
+        private Dictionary<UnitBehaviour, string[]> saveEffect = new Dictionary<UnitBehaviour, string[]>();
 
         public override void TriggerIn(UnitBehaviour ub)
         {
@@ -31,8 +32,7 @@ namespace renbezo.levelmaker
 
             // Assumes the unit has a FootEffectControl child, or this throws.
             var com = ub.GetComponentInChildren<FootEffectControl>();
-            saveEffect[0] = com.footEffect_walk;
-            saveEffect[1] = com.footEffect_run;
+            saveEffect[ub] = new string[2] { com.footEffect_walk, com.footEffect_run };
             com.footEffect_walk = "S02_WaterRipple_R";
             com.footEffect_run = "S02_WaterRipple_R1.5";
             com.inWater = true;
@@ -48,8 +48,14 @@ namespace renbezo.levelmaker
             // Restores what was saved on entry, so an exit without a matching entry writes back
             // empty strings.
             var com = ub.GetComponentInChildren<FootEffectControl>();
-            com.footEffect_walk = saveEffect[0];
-            com.footEffect_run = saveEffect[1];
+            string[] saved;
+            if (!saveEffect.TryGetValue(ub, out saved))
+            {
+                saved = new string[2] { string.Empty, string.Empty };
+            }
+            saveEffect.Remove(ub);
+            com.footEffect_walk = saved[0];
+            com.footEffect_run = saved[1];
             com.inWater = false;
         }
     }
