@@ -53,8 +53,9 @@ namespace renbezo.levelmaker
 
         public void Flash()
         {
-            // Fades to 0 and back over one second in total. A new Flash replaces curTween without
-            // killing the previous tween.
+            // Fades to 0 and back over one second in total. A new Flash first completes the
+            // previous tween, which puts the colour back.
+            if (curTween != null) curTween.Kill(true);
             curTween = pointMesh.material.DOFade(0, "_TintColor", 0.5f).SetLoops(2, LoopType.Yoyo);
         }
     }
