@@ -29,8 +29,10 @@ public class HttpCommunication : MBSingleton<HttpCommunication>
         Dictionary<string, string> fields = new Dictionary<string, string>();
         fields.Add("gameid", gameId);
         fields.Add("ac", "readgameversion");
-        fields.Add("ts", UnityNetRequest.GetTimestamp());
-        fields.Add("token", UnityNetRequest.GetMD5(string.Format("#{0}&{1}{2}|", gameId, "YOUR_TOKEN_SECRET", UnityNetRequest.GetTimestamp())));
+        // Read once, so the signed timestamp is the one sent.
+        var ts = UnityNetRequest.GetTimestamp();
+        fields.Add("ts", ts);
+        fields.Add("token", UnityNetRequest.GetMD5(string.Format("#{0}&{1}{2}|", gameId, "YOUR_TOKEN_SECRET", ts)));
         StartCoroutine(StartHttp(UnityNetRequest.HttpMethod.POST, Url_GetAppVersion, fields, callBack));
     }
 
@@ -78,22 +80,18 @@ public class HttpCommunication : MBSingleton<HttpCommunication>
 
                         var server = last_client_version.Split('.');
                         var local = Application.version.Split('.');
-                        if (server.Length > local.Length)
+                        // A missing segment counts as 0, so "1.1" is above "1.0.5" and "1.0.0.0" equals "1.0.0".
+                        for (var i = 0; i < Math.Max(server.Length, local.Length); ++i)
                         {
-                            return true;
-                        }
-                        else if (server.Length == local.Length)
-                        {
-                            for (var i = 0; i < server.Length; ++i)
+                            var serverPart = i < server.Length ? int.Parse(server[i]) : 0;
+                            var localPart = i < local.Length ? int.Parse(local[i]) : 0;
+                            if (serverPart > localPart)
                             {
-                                if (int.Parse(server[i]) > int.Parse(local[i]))
-                                {
-                                    return true;
-                                }
-                                else if (int.Parse(server[i]) < int.Parse(local[i]))
-                                {
-                                    return false;
-                                }
+                                return true;
+                            }
+                            else if (serverPart < localPart)
+                            {
+                                return false;
                             }
                         }
 
@@ -183,7 +181,17 @@ public class HttpCommunication : MBSingleton<HttpCommunication>
         if (asyn.isDone && !asyn.isNetworkError)
         {
             Debug.Log(typeof(T).Name + " " + asyn.text);
-            callBack(Newtonsoft.Json.JsonConvert.DeserializeObject<T>(asyn.text));
+            T data = null;
+            try
+            {
+                data = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(asyn.text);
+            }
+            catch (Newtonsoft.Json.JsonException e)
+            {
+                // A body that is no JSON (an error page) answers null, as a failed request does.
+                Debug.LogError(e);
+            }
+            callBack(data);
         }
         else
         {

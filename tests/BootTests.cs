@@ -60,12 +60,25 @@ namespace Tests
                 Assert.Contains("UI_StartMenu", run.Play(ToMenu + "screen\n"));
                 run.SetVersion("1.1.0", "1", "101");
                 Assert.Contains("UI_StartMenu", run.Play(ToMenu + "screen\n"));
+                System.IO.File.WriteAllText(run.VersionFile, "<html>502 Bad Gateway</html>");
+                Assert.Contains("UI_StartMenu", run.Play(ToMenu + "screen\n"));
                 run.Server.Dispose();
                 string output = run.Play(ToMenu + "screen\n");
                 Assert.Contains("VersionInfo isNetworkError", output);
                 Assert.Contains("UI_StartMenu", output);
                 Assert.DoesNotContain("UI_Update", output);
             }
+        }
+
+        [Fact]
+        public void ARequestWithoutFieldsIsSentAndAnswered()
+        {
+            var res = new Common.UnityNetAsyncResult();
+            var request = Common.UnityNetRequest.Request(Common.UnityNetRequest.HttpMethod.GET, "file:///no-such-file", null, null, res);
+            while (request.MoveNext())
+            {
+            }
+            Assert.True(res.isDone);
         }
 
         [Fact]

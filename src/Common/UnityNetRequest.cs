@@ -56,7 +56,7 @@ namespace Common
 
         private static Dictionary<string, string> MakeRequestParas(Dictionary<string, string> fields)
         {
-            var paras = new Dictionary<string, string>(fields);
+            var paras = fields == null ? new Dictionary<string, string>() : new Dictionary<string, string>(fields);
 
             return paras;
         }
