@@ -9,6 +9,7 @@ public class UI_Localization : MonoBehaviour
 {
     private static Dictionary<string, string> textDict = new Dictionary<string, string>();
     private static List<UI_Localization> caches = new List<UI_Localization>();
+    private static string currentLanguage;
     /// <summary>
     /// 加载对应语言包
     /// </summary>
@@ -48,15 +49,19 @@ public class UI_Localization : MonoBehaviour
         text = MBSingleton<AssetLoader>.Instance.LoadStreamText(textPath);
         if (string.IsNullOrEmpty(text))
         {
-            // A missing file leaves the dictionary empty, so every lookup returns its id.
+            // A missing file leaves the dictionary as it was: empty at first, so every lookup
+            // returns its id.
             Debug.LogWarning("Localization file load failed:" + text+",Path:"+textPath);
             return;
         }
+        // Cleared first so a second Load (a new manager) adds the pack without duplicate keys.
+        textDict.Clear();
+        currentLanguage = useLanguage;
         XElement element = XElement.Parse(text);
         // Each text element needs an id attribute.
         foreach (XElement e in element.Elements("text"))
         {
-            // Add throws on a repeated id, and calling Load twice repeats every id.
+            // Add throws on an id repeated within the pack.
             textDict.Add(e.Attribute("id").Value, e.Value);
         }
     }
@@ -75,8 +80,8 @@ public class UI_Localization : MonoBehaviour
     {
         get
         {
-            string useLanguage =string.Empty;
-            // The switch runs on an empty string and always lands on the default.
+            string useLanguage =currentLanguage;
+            // Before any pack has loaded, the switch lands on the default.
             switch (useLanguage)
             {
                 case "Chs":
@@ -129,11 +134,16 @@ public class UI_Localization : MonoBehaviour
     /// <param name="useLanguage"></param>
     public static void ReLoad(string useLanguage)
     {
-        // Cleared first so the new pack can be added without duplicate keys.
-        textDict.Clear();
         string text;
         text = MBSingleton<AssetLoader>.Instance.LoadStreamText(string.Format("/Localization/{0}/UI.xml", useLanguage));
-        // Unlike Load, an empty or missing file is not checked here.
+        // As in Load, a missing or empty file keeps the pack in use.
+        if (string.IsNullOrEmpty(text))
+        {
+            return;
+        }
+        // Cleared only now so the new pack can be added without duplicate keys.
+        textDict.Clear();
+        currentLanguage = useLanguage;
         XElement element = XElement.Parse(text);
         foreach (XElement e in element.Elements("text"))
         {

@@ -15,6 +15,8 @@ public class UI_TestPage : UIBase
     {
         base.Init();
         var parent = levelItemObj.transform.parent;
+        // Kept before the detach, which turns the local position into the world one.
+        var localPosition = levelItemObj.transform.localPosition;
         // The template is detached so it is not copied along with the new items.
         levelItemObj.transform.parent = null;
 
@@ -25,7 +27,7 @@ public class UI_TestPage : UIBase
             obj.name = "LevelItem";
             obj.transform.parent = parent;
             obj.transform.localScale = Vector3.one;
-            obj.transform.localPosition = levelItemObj.transform.localPosition + Vector3.right * 100 * i;
+            obj.transform.localPosition = localPosition + Vector3.right * 100 * i;
         }
         Destroy(levelItemObj);
     }

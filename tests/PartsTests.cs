@@ -329,6 +329,7 @@ namespace Tests
             Assert.NotEqual("", Window("UI_Mask_SDK"));
             MBSingleton<UIManager>.Instance.CloseUI<UI_Mask_SDK>();
 
+            root.transform.position = new Vector3(10, 0, 0);
             var page = MBSingleton<UIManager>.Instance.ShowUI<UI_TestPage>();
             Engine.Step();
             Assert.Contains("buttons: CloseButton, LevelItem, LevelItem, LevelItem", Window("UI_TestPage"));
@@ -336,6 +337,16 @@ namespace Tests
             Assert.Equal(new[] { 0f, 100f, 200f }, Enumerable.Range(0, items.childCount).Select(i => items.GetChild(i).localPosition.x));
             Engine.Execute("click LevelItem");
             Assert.Equal("", Window("UI_TestPage"));
+        }
+
+        [Fact]
+        public void LocalizationLoadsAgainAndKeepsItsPackWhenAnotherIsMissing()
+        {
+            UI_Localization.Load();
+            UI_Localization.Load();
+            Assert.Equal("章节", UI_Localization.GetLocalText("#Chapter"));
+            UI_Localization.CurrentLanguage = "English";
+            Assert.Equal("章节", UI_Localization.GetLocalText("#Chapter"));
         }
 
         [Fact]
