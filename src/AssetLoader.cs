@@ -252,6 +252,10 @@ public class AssetLoader : MBSingleton<AssetLoader>
         {
             callBack(www.assetBundle.mainAsset);
         }
+
+        // Unload(false) drops the bundle data but keeps the asset already handed over, so the
+        // same bundle can be loaded again.
+        www.assetBundle.Unload(false);
     }
 
     /// <summary>
@@ -358,6 +362,8 @@ public class AssetLoader : MBSingleton<AssetLoader>
                 callBack("error");
             }
 
+            www.Dispose();
+            www = null;
             yield break;
         }
 
@@ -373,7 +379,7 @@ public class AssetLoader : MBSingleton<AssetLoader>
             yield break;
         }
 
-        yield return www.assetBundle;
+        yield return null;
 
         if (callBack != null)
         {

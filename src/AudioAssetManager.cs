@@ -50,6 +50,7 @@ public class AudioAssetManager : AssetPoolingBase<AudioAssetManager>
         if (ad.clip == null)
         {
             Debug.LogError("audioclip is null :" + name);
+            PushInPool(ad.GetComponent<AssetPoolingItem>());
             return;
         }
         float length = ad.clip.length;
@@ -132,6 +133,9 @@ public class AudioAssetManager : AssetPoolingBase<AudioAssetManager>
         {
             ad.Stop();
             this.PushInPool(ad.GetComponent<AssetPoolingItem>());
+            // A pooled source is no longer the background: once reused, Play would stop it.
+            if (backgroundAs == ad)
+                backgroundAs = null;
         }
         else
         {
@@ -139,6 +143,8 @@ public class AudioAssetManager : AssetPoolingBase<AudioAssetManager>
             {
                 ad.Stop();
                 this.PushInPool(ad.GetComponent<AssetPoolingItem>());
+                if (backgroundAs == ad)
+                    backgroundAs = null;
             }
             , false));
         }
