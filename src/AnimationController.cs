@@ -42,7 +42,7 @@ public class AnimationController : MonoBehaviour
     {
         if(canFreeze && _animation != null)
         {
-            Sample(name, _animation[name].time);
+            Sample(name, _animation[name].normalizedTime);
             Debug.Log(TAG+" Freeze:"+name);
         }
     }

@@ -81,9 +81,8 @@ public class Art_UVControl : MonoBehaviour {
         ResetOffset();
 
 	    startTime = Time.time;
-        // passTime starts at the absolute time, not 0, so the first frame's offsets use Time.time
-        // as elapsed time; from the second frame it is the time since start.
-        passTime = startTime;
+        // No time has passed yet, so the first frame uses the base offsets and tiling.
+        passTime = 0;
 	}
 
 	/// <summary>
@@ -212,13 +211,12 @@ public class Art_UVControl : MonoBehaviour {
         }
 
 
-        // Both axes of _Texture0 scale use ytilingSpeed and the base tilingX/tilingY, not the
-        // _Texture0 tiling fields.
-        float tillingMainSpeedX = passTime *  ytilingSpeed;
-        float tillingMainX = tilingX + tillingMainSpeedX;
+        // _Texture0 scale starts from its own tiling fields.
+        float tillingMainSpeedX = passTime *  xTilingSpeed;
+        float tillingMainX = tilingX_Texture0 + tillingMainSpeedX;
 
         float tillingMainSpeedY = passTime * ytilingSpeed;
-        float tillingMainY = tilingY +tillingMainSpeedY;
+        float tillingMainY = tilingY_Texture0 +tillingMainSpeedY;
 
         float NormalMap_tillingMainSpeedX = passTime * NormalMap_xTilingSpeed;
         float NormalMap_tillingMainX = NormalMap_tilingX_Texture0 + NormalMap_tillingMainSpeedX;

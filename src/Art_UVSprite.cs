@@ -93,11 +93,13 @@ public class Art_UVSprite : MonoBehaviour
 	
 	void Update () 
 	{
-        // The A key steps one frame by hand, independent of the fade switch.
+#if UNITY_EDITOR
+        // In the editor, the A key steps one frame by hand, independent of the fade switch.
         if (Input.GetKeyDown(KeyCode.A))
         {
             this.Next();
         }
+#endif
 
         if (_Switch && GetComponent<Renderer>() != null && GetComponent<Renderer>().material != null)
         {
@@ -129,7 +131,10 @@ public class Art_UVSprite : MonoBehaviour
                 }
                 else
                 {
-                    // Fading in complete
+                    // Fading in complete; a frame that overshoots the end still leaves full alpha.
+                    Color c = GetComponent<Renderer>().material.color;
+                    c.a = 1f;
+                    GetComponent<Renderer>().material.color = c;
                     mDelta = 0f;
                     _Switch = false;
                 }

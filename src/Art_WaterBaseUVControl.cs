@@ -77,9 +77,8 @@ public class Art_WaterBaseUVControl : MonoBehaviour {
         ResetOffset();
 
 	    startTime = Time.time;
-        // passTime starts at the absolute time, so the first frame uses Time.time as elapsed time;
-        // after that it is the time since start.
-        passTime = startTime;
+        // No time has passed yet, so the first frame uses the base offsets and tiling.
+        passTime = 0;
 	}
 
 	/// <summary>
@@ -201,13 +200,12 @@ public class Art_WaterBaseUVControl : MonoBehaviour {
         }
 
 
-        // Both axes use ytilingSpeed and the base tilingX/tilingY, not the _Texture0 tiling
-        // fields.
-        float tillingMainSpeedX = passTime *  ytilingSpeed;
-        float tillingMainX = tilingX + tillingMainSpeedX;
+        // _Texture0 scale starts from its own tiling fields.
+        float tillingMainSpeedX = passTime *  xTilingSpeed;
+        float tillingMainX = tilingX_Texture0 + tillingMainSpeedX;
 
         float tillingMainSpeedY = passTime * ytilingSpeed;
-        float tillingMainY = tilingY +tillingMainSpeedY;
+        float tillingMainY = tilingY_Texture0 +tillingMainSpeedY;
 
         float NormalMap_tillingMainSpeedX = passTime * NormalMap_xTilingSpeed;
         float NormalMap_tillingMainX = NormalMap_tilingX_Texture0 + NormalMap_tillingMainSpeedX;

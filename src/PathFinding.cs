@@ -14,6 +14,11 @@ public class PathFinding : MonoBehaviour
 
     IPawn pawnContorl;
 
+    /// <summary>
+    /// The pawn's last nonzero speed, kept here because the pawn's Stop zeroes its own.
+    /// </summary>
+    float moveSpeed;
+
     private void Start()
     {
         pawnContorl = GetComponent<IPawn>();
@@ -36,7 +41,7 @@ public class PathFinding : MonoBehaviour
         //计算到达路径点的距离
         float dis = (pathPoint - transform.position).magnitude;
         // A point within one frame's travel counts as reached.
-        if (dis < pawnContorl.MoveSpeed * Time.deltaTime)
+        if (dis < moveSpeed * Time.deltaTime)
         {
             //走到路径点， 如果还有下一个点，跳到下一个点
             points.Dequeue();
@@ -56,7 +61,7 @@ public class PathFinding : MonoBehaviour
         Vector3 dir = (pathPoint - transform.position).normalized;
         pawnContorl.SetRotation( Quaternion.LookRotation(dir).eulerAngles.y );
         //朝路径走
-        pawnContorl.Move();
+        pawnContorl.Move(moveSpeed);
     }
 
     public void ResumePath()
@@ -71,6 +76,10 @@ public class PathFinding : MonoBehaviour
 
     public void PathFind(Vector3 pos)
     {
+        if (pawnContorl.MoveSpeed > 0)
+        {
+            moveSpeed = pawnContorl.MoveSpeed;
+        }
         points.Clear();
         NavMeshPath path = new NavMeshPath();
         // Area mask 1 allows only navmesh area 0.

@@ -57,7 +57,11 @@ public class PathMove_T : MotionBase
     void Update()
     {
         var moveDelta = (transform.position - lastPos);
-        transform.rotation = Quaternion.LookRotation(moveDelta);
+        // A frame without movement keeps the last facing.
+        if (moveDelta != Vector3.zero)
+        {
+            transform.rotation = Quaternion.LookRotation(moveDelta);
+        }
         lastPos = transform.position;
     }
 

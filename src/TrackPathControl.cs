@@ -48,7 +48,11 @@ public class TrackPathControl : MonoBehaviour
         if (isPaused) return;
         for (int i = 0; i < trans.Count; i++)
         {
-            paths[i] = trans[i].position;
+            // A destroyed waypoint keeps its last position.
+            if (trans[i] != null)
+            {
+                paths[i] = trans[i].position;
+            }
         }
         // Recomputed every frame because the waypoint transforms may move.
         totalDistance = iTween.PathLength(paths);

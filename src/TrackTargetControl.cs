@@ -50,8 +50,9 @@ public class TrackTargetControl : MonoBehaviour
         if (isPaused) return;
 
         // The path length is rebuilt only when the target moved more than 0.01 units, which saves
-        // the work on frames where it stays still.
-        if (Vector3.Distance(paths[lastIdx], targetTrans.position) > 0.01f)
+        // the work on frames where it stays still. A destroyed target leaves its last position as
+        // the end.
+        if (targetTrans != null && Vector3.Distance(paths[lastIdx], targetTrans.position) > 0.01f)
         {
             paths[lastIdx] = targetTrans.position;
             totalDistance = iTween.PathLength(paths);

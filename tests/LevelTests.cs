@@ -1,3 +1,5 @@
+using cytazo.indiegame;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -158,6 +160,31 @@ namespace Tests
                 Assert.Contains("[OpenURL] https://activation.example/article/code.html", output);
                 Assert.Contains("UI_StartMenu", screens[4]);
             }
+        }
+    }
+
+    /// <summary>
+    /// The player under the main UI, in the test process.
+    /// </summary>
+    [Collection("Engine")]
+    public class PlayerUITests
+    {
+        [Fact]
+        public void ADestroyedPlayerNoLongerHearsTheJoystick()
+        {
+            Engine.Reset();
+            GameSetting.Instance.Load();
+            new GameObject("UIRootAnchor", typeof(UIRoot)).layer = 5;
+            var ui = (UI_Main)MBSingleton<UIManager>.Instance.ShowUI<UI_Main>();
+            var types = new[] { typeof(PawnSimple), typeof(PathFinding), typeof(PlayerBehaviour) };
+            var first = AssetPoolingBase<PlayerAssetManager>.Instance.CreateLocalPlayer("Girl", types).GetComponent<PlayerBehaviour>();
+            Engine.Step();
+            Object.Destroy(first.gameObject);
+            Engine.Step();
+            var second = AssetPoolingBase<PlayerAssetManager>.Instance.CreateLocalPlayer("Girl", types).GetComponent<PlayerBehaviour>();
+            ui.joystick.onMove.Invoke(Vector2.up);
+            Assert.Equal(2, second.FSM.CurrentStateId);
+            Assert.NotEqual(2, first.FSM.CurrentStateId);
         }
     }
 }

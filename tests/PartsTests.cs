@@ -173,6 +173,10 @@ namespace Tests
             Assert.False(path.pathfinding);
             Assert.InRange(girl.transform.position.z, 2.9f, 3.05f);
             Assert.Equal(0f, pawn.moveSpeed);
+            path.PathFind(new Vector3(0, 1, 1));
+            Engine.Run(1);
+            Assert.False(path.pathfinding);
+            Assert.InRange(girl.transform.position.z, 0.95f, 1.1f);
             path.PathFind(new Vector3(0, 1, 3));
             path.CancelPathFind();
             path.ResumePath();
@@ -196,6 +200,10 @@ namespace Tests
             Near(new Vector3(1, 0, 4), mover.transform.position);
             Assert.Equal(1, ended);
             Assert.True(pathMove == null);
+            mover.transform.eulerAngles = new Vector3(0, 90, 0);
+            mover.AddComponent<PathMove_T>();
+            Engine.Step();
+            Near(Vector3.right, mover.transform.forward);
 
             var looper = new GameObject("Looper").AddComponent<PathMove_T>();
             m.moveMode = IIParam_Move.MoveModel.Pingpong;
@@ -229,11 +237,37 @@ namespace Tests
             Engine.Run(0.8f);
             Near(new Vector3(0, 0, 4), chaser.transform.position);
             Assert.Equal(3, ended);
+            chaser = new GameObject("Chaser");
+            chaser.AddComponent<TrackTargetControl>().MoveBySpeed(target, 4, new List<Vector3> { Vector3.zero, Vector3.zero }, () => ended++);
+            Engine.Run(0.25f);
+            UnityEngine.Object.Destroy(target.gameObject);
+            Engine.Run(1);
+            Near(new Vector3(0, 0, 4), chaser.transform.position);
+            Assert.Equal(4, ended);
 
             var spin = new GameObject("Spin").AddComponent<SelfRotate>();
             spin.Rotate(0.5f, 30);
             Engine.Run(1.1f);
             Assert.Equal(90f, spin.transform.eulerAngles.y, 2);
+        }
+
+        [Fact]
+        public void TheGirlsClipFreezesWhereItIsAndGetsItsFootEventsOnce()
+        {
+            RuntimeGlobalValue.CurrentLevelName = "Level-2-1";
+            var girl = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Player/Girl"));
+            var anim = girl.AddComponent<AnimationController>();
+            anim.PlayAnimation("Idel");
+            Engine.Run(1.5f);
+            anim.Freeze("Idel");
+            Assert.Equal(1.5f, anim.CurrrentTime("Idel"), 1);
+            girl.AddComponent<FootEffectControl>();
+            Engine.Step();
+            UnityEngine.Object.Destroy(girl);
+            var next = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Player/Girl"));
+            next.AddComponent<FootEffectControl>();
+            Engine.Step();
+            Assert.Equal(2, next.GetComponent<Animation>().GetClip("Go").events.Length);
         }
 
         static Material Mat(Component c)
@@ -245,8 +279,10 @@ namespace Tests
         public void ArtPartsAnimateTheirMaterials()
         {
             var uv = new GameObject("UV", typeof(MeshRenderer)).AddComponent<Art_UVControl>();
+            uv.tilingX_Texture0 = 3;
             var water = new GameObject("Water", typeof(MeshRenderer)).AddComponent<Art_WaterBaseUVControl>();
             water.tilingX = 2;
+            water.tilingY_Texture0 = 4;
             var fire = new GameObject("Fire", typeof(MeshRenderer)).AddComponent<Art_UVMove>();
             fire.scrollSpeedY = 0.5f;
             var sheet = new GameObject("Sheet", typeof(MeshRenderer)).AddComponent<Art_UVSprite>();
@@ -275,9 +311,13 @@ namespace Tests
             float expected = 0.2f * Time.time;
             Assert.Equal(expected, Mat(uv).GetTextureOffset("_MainTex").x, 2);
             Assert.Equal(expected, Mat(uv).GetTextureOffset("_Texture0").y, 2);
+            Assert.Equal(new Vector2(3, 1), Mat(uv).GetTextureScale("_Texture0"));
             Assert.Equal(new Vector2(2, 1), Mat(water).GetTextureScale("_MainTex"));
+            Assert.Equal(new Vector2(1, 4), Mat(water).GetTextureScale("_Texture0"));
             Assert.Equal(expected, Mat(water).GetTextureOffset("_BumpMap").x, 2);
             Assert.Equal(Time.time * 0.5f, Mat(fire).mainTextureOffset.y, 3);
+            Engine.Execute("key A");
+            Assert.Equal(new Vector2(0, 0.5f), Mat(sheet).mainTextureOffset);
         }
 
         static string Window(string name)

@@ -45,6 +45,11 @@ namespace UnityEngine
             set { m_WrapMode = value; }
         }
 
+        public AnimationEvent[] events
+        {
+            get { return m_Events.ToArray(); }
+        }
+
         public void AddEvent(AnimationEvent evt)
         {
             m_Events.Add(evt);

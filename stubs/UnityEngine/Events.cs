@@ -13,6 +13,8 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
 
+        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+
         public void Invoke()
         {
             foreach (var l in listeners.ToArray())
@@ -28,6 +30,8 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+
+        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 
         public void Invoke(T0 arg0)
         {

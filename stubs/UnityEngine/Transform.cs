@@ -174,7 +174,15 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentInternal == null ? m_LocalPosition : parentInternal.TransformPoint(m_LocalPosition); }
+            get
+            {
+                // Unity throws a MissingReferenceException here.
+                if (destroyed)
+                {
+                    throw new System.InvalidOperationException("The object of type 'Transform' has been destroyed but you are still trying to access it.");
+                }
+                return parentInternal == null ? m_LocalPosition : parentInternal.TransformPoint(m_LocalPosition);
+            }
             set { localPosition = parentInternal == null ? value : parentInternal.InverseTransformPoint(value); }
         }
 

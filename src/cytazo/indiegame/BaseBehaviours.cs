@@ -42,6 +42,14 @@ namespace cytazo.indiegame
         public bool enableControl = true;
         public MoveParam curMoveParam { get; private set; }
 
+        /// <summary>
+        /// The main UI can outlive this player, so the listeners added to it in Awake are removed
+        /// in OnDestroy.
+        /// </summary>
+        UI_Main mainUI;
+        UnityAction<Vector2> moveListener;
+        UnityAction moveEndListener, pressedListener, downListener, upListener;
+
         public override BaseBehaviour Clone(System.Type childType)
         {
             var bb = base.Clone(childType);
@@ -64,9 +72,10 @@ namespace cytazo.indiegame
             SwicthTo(State_Prepare);
 
             var ui = MBSingleton<UIManager>.Instance.GetUI("UI_Main") as UI_Main;
+            mainUI = ui;
             curMoveParam = new MoveParam();
             var joystick = ui.joystick;
-            joystick.onMove.AddListener((dir) =>
+            joystick.onMove.AddListener(moveListener = (dir) =>
             {
                 if (!enableControl)
                 {
@@ -76,13 +85,13 @@ namespace cytazo.indiegame
                 curMoveParam.SetParam(dir);
                 SwicthTo(State_Move, curMoveParam);
             });
-            joystick.onMoveEnd.AddListener(() =>
+            joystick.onMoveEnd.AddListener(moveEndListener = () =>
             {
                 SwicthTo(State_Stand);
             });
 
             var aBtn = ui.aBtn;
-            aBtn.onPressed.AddListener(() => {
+            aBtn.onPressed.AddListener(pressedListener = () => {
                 if (!enableControl)
                 {
                     return;
@@ -93,13 +102,13 @@ namespace cytazo.indiegame
                     OnABtnPressed.Invoke();
                 }
             });
-            aBtn.onDown.AddListener(() => {
+            aBtn.onDown.AddListener(downListener = () => {
                 if (OnABtnDown != null)
                 {
                     OnABtnDown.Invoke();
                 }
             });
-            aBtn.onUp.AddListener(() => {
+            aBtn.onUp.AddListener(upListener = () => {
                 if (OnABtnUp != null)
                 {
                     OnABtnUp.Invoke();
@@ -115,6 +124,14 @@ namespace cytazo.indiegame
         {
             base.OnDestroy();
 
+            if (mainUI != null)
+            {
+                mainUI.joystick.onMove.RemoveListener(moveListener);
+                mainUI.joystick.onMoveEnd.RemoveListener(moveEndListener);
+                mainUI.aBtn.onPressed.RemoveListener(pressedListener);
+                mainUI.aBtn.onDown.RemoveListener(downListener);
+                mainUI.aBtn.onUp.RemoveListener(upListener);
+            }
             UnityEngine.Object.Destroy(RuntimeGlobalValue_C.FollowCameraObj);
         }
 

@@ -22,10 +22,14 @@ namespace cytazo.indiegame
         public void Start()
         {
             var animation = GetComponentInChildren<Animation>();
-            animation.GetClip("Go").AddEvent(new AnimationEvent() { functionName = "OnWalkEffect", time = 0.1524f, stringParameter = footPos_R });
-            animation.GetClip("Go").AddEvent(new AnimationEvent() { functionName = "OnWalkEffect", time = 0.7176f, stringParameter = footPos_L });
-            animation.GetClip("Run").AddEvent(new AnimationEvent() { functionName = "OnRunEffect", time = 0.048f, stringParameter = footPos_R });
-            animation.GetClip("Run").AddEvent(new AnimationEvent() { functionName = "OnRunEffect", time = 0.464f, stringParameter = footPos_L });
+            // The clips are shared assets that keep their events, so only the first Start adds them.
+            if (!System.Array.Exists(animation.GetClip("Go").events, e => e.functionName == "OnWalkEffect"))
+            {
+                animation.GetClip("Go").AddEvent(new AnimationEvent() { functionName = "OnWalkEffect", time = 0.1524f, stringParameter = footPos_R });
+                animation.GetClip("Go").AddEvent(new AnimationEvent() { functionName = "OnWalkEffect", time = 0.7176f, stringParameter = footPos_L });
+                animation.GetClip("Run").AddEvent(new AnimationEvent() { functionName = "OnRunEffect", time = 0.048f, stringParameter = footPos_R });
+                animation.GetClip("Run").AddEvent(new AnimationEvent() { functionName = "OnRunEffect", time = 0.464f, stringParameter = footPos_L });
+            }
 
             footBone_L = Helper.FindChildByName(transform, footPos_L);
             footBone_R = Helper.FindChildByName(transform, footPos_R);

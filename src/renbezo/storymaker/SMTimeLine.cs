@@ -181,9 +181,12 @@ namespace renbezo.storymaker
             //叠加时间
             time += Time.deltaTime;
             //执行各个行为
-            for (int i = 0; i < executorlist.Count; i++)
+            // Over a copy, so an executor that removes itself does not make the next one skip a
+            // frame.
+            var executors = executorlist.ToArray();
+            for (int i = 0; i < executors.Length; i++)
             {
-                executorlist[i].Update(time);
+                executors[i].Update(time);
             }
         }
 
