@@ -58,7 +58,7 @@ namespace renbezo.storymaker
         protected override void OnStart()
         {
             SABorn data = GetAction<SABorn>();
-            go = (GameObject)Object.Instantiate(data.obj, data.pos, Quaternion.Euler(data.euler));
+            go = Object.Instantiate(data.obj, data.pos, Quaternion.Euler(data.euler));
             SMAnimationCtr ctr = go.AddMissingComponent<SMAnimationCtr>();
             if (!string.IsNullOrEmpty(data.anim))
             {
@@ -300,7 +300,7 @@ namespace renbezo.storymaker
         protected override void OnStart()
         {
             SAParticle data = GetAction<SAParticle>();
-            GameObject go = (GameObject)Object.Instantiate(data.obj, data.pos, Quaternion.Euler(data.euler));
+            GameObject go = Object.Instantiate(data.obj, data.pos, Quaternion.Euler(data.euler));
             if (data.dontDestory)
             {
                 SMRuntime.Keep(go);

@@ -98,7 +98,7 @@ namespace renbezo.storymaker
                             // inherit is false.
                             SMClassAttribute attr = (SMClassAttribute)objs[0];
                             attr.ClassType = t;
-                            list.Add((SMClassAttribute)objs[0]);
+                            list.Add(attr);
                         }
                     }
                 }
