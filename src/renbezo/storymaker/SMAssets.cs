@@ -55,8 +55,7 @@ namespace renbezo.storymaker
         /// </summary>
         public static SMAssets LoadFile(string name)
         {
-                SMAssets smassets = Resources.Load<SMAssets>(name);
-            return smassets;
+            return Resources.Load<SMAssets>(name);
         }
 
         /// <summary>
