@@ -36,13 +36,13 @@ namespace renbezo.storymaker
         {
             Instance = this;
             //找场景原有的AudioListener
-            AudioListener temp = GameObject.FindObjectOfType<AudioListener>();
+            AudioListener listener = GameObject.FindObjectOfType<AudioListener>();
             // Adds a listener only when the scene has none, so the scene keeps a single
             // AudioListener.
-            if (temp == null)
+            if (listener == null)
             {
                 //找不到要添加
-                temp =NGUITools.AddMissingComponent<AudioListener>(gameObject);
+                listener =NGUITools.AddMissingComponent<AudioListener>(gameObject);
             }
         }
 
