@@ -51,9 +51,9 @@ namespace cytazo.indiegame
 
             // Switching to a different level than the last one played deletes the saved data
             // stored under this level's name; replaying the same level keeps it.
-            if (SaveDataHelper.GetString("LastPlayLevel", string.Empty) != RuntimeGlobalValue.CurrentLevelName)
+            if (SaveDataHelper.GetString(SaveDataKeys.LastPlayLevel, string.Empty) != RuntimeGlobalValue.CurrentLevelName)
             {
-                SaveDataHelper.SetString("LastPlayLevel", RuntimeGlobalValue.CurrentLevelName);
+                SaveDataHelper.SetString(SaveDataKeys.LastPlayLevel, RuntimeGlobalValue.CurrentLevelName);
                 SaveDataHelper.DeleteKey(RuntimeGlobalValue.CurrentLevelName);
                 Debug.LogWarning("level data clear!");
             }

@@ -20,7 +20,7 @@ namespace cytazo.indiegame
             base.OnShow();
             // Converted to a 0-based index to match chapterList; if no toggle matches,
             // selectChapter keeps its previous value.
-            int value = SaveDataHelper.GetInt("CurrentChapter", 1) - 1;
+            int value = SaveDataHelper.GetInt(SaveDataKeys.CurrentChapter, 1) - 1;
             for (int i = 0; i < chapterList.Count; ++i)
             {
                 if (value == i)
@@ -34,7 +34,7 @@ namespace cytazo.indiegame
 
             // Levels up to the saved level are enabled. With CurrentLevel 3, value2 is 2, so
             // indexes 0..2 are clickable and 3+ are disabled.
-            int value2 = SaveDataHelper.GetInt("CurrentLevel", 1) - 1;
+            int value2 = SaveDataHelper.GetInt(SaveDataKeys.CurrentLevel, 1) - 1;
             for (int i = 0; i < levelList.Count; ++i)
             {
                 if (i > value2)
@@ -59,7 +59,7 @@ namespace cytazo.indiegame
                 // failed parse yields 0.
                 int.TryParse(clickedObj.name.Replace("Chapter-", string.Empty), out selectChapter);
                 title.text = UI_Localization.GetLocalText("#Chapter") + " " + selectChapter;
-                int value = SaveDataHelper.GetInt("CurrentChapter", 1);
+                int value = SaveDataHelper.GetInt(SaveDataKeys.CurrentChapter, 1);
                 // Earlier chapters are fully unlocked, the current chapter follows saved level
                 // progress, later chapters are fully locked.
                 if (selectChapter < value)
@@ -72,7 +72,7 @@ namespace cytazo.indiegame
                 }
                 else if (selectChapter == value)
                 {
-                    int value2 = SaveDataHelper.GetInt("CurrentLevel", 1) - 1;
+                    int value2 = SaveDataHelper.GetInt(SaveDataKeys.CurrentLevel, 1) - 1;
                     for (int i = 0; i < levelList.Count; ++i)
                     {
                         if (i > value2)

@@ -15,8 +15,8 @@ namespace cytazo.indiegame
         protected override void OnShow()
         {
             base.OnShow();
-            musicToggle.SetActive(!SaveDataHelper.GetBool("MusicOff", false));
-            soundToggle.SetActive(!SaveDataHelper.GetBool("SoundOff", false));
+            musicToggle.SetActive(!SaveDataHelper.GetBool(SaveDataKeys.MusicOff, false));
+            soundToggle.SetActive(!SaveDataHelper.GetBool(SaveDataKeys.SoundOff, false));
             // Hides the pause menu object while options are open; OnHide reactivates it, so
             // UI_PauseMenu must be loaded.
             MBSingleton<UIManager>.Instance.GetUI("UI_PauseMenu").gameObject.SetActive(false);
@@ -41,16 +41,16 @@ namespace cytazo.indiegame
             {
                 // status is the old "off" value; after flipping, the check is visible exactly when
                 // the old value was true, i.e. now on.
-                bool status = SaveDataHelper.GetBool("MusicOff", false);
-                SaveDataHelper.SetBool("MusicOff", !status);
+                bool status = SaveDataHelper.GetBool(SaveDataKeys.MusicOff, false);
+                SaveDataHelper.SetBool(SaveDataKeys.MusicOff, !status);
                 musicToggle.SetActive(status);
                 // Music is paused when it was previously on. The sound flag is only stored here.
                 AssetPoolingBase<AudioAssetManager>.Instance.PauseBackground = !status;
             }
             else if (clickedObj.name == "SoundBtn")
             {
-                bool status = SaveDataHelper.GetBool("SoundOff", false);
-                SaveDataHelper.SetBool("SoundOff", !status);
+                bool status = SaveDataHelper.GetBool(SaveDataKeys.SoundOff, false);
+                SaveDataHelper.SetBool(SaveDataKeys.SoundOff, !status);
                 soundToggle.SetActive(status);
             }
         }

@@ -48,7 +48,7 @@ namespace cytazo.indiegame
         protected override void OnShow()
         {
             base.OnShow();
-            if (!SaveDataHelper.GetBool("IsContinueGame", false))
+            if (!SaveDataHelper.GetBool(SaveDataKeys.IsContinueGame, false))
             {
                 // btnList[0] is assumed to be the continue button; it is hidden when nothing has
                 // been saved.
@@ -75,14 +75,14 @@ namespace cytazo.indiegame
                             // New game wipes all save data, then re-marks that a game exists
                             // before loading chapter 1 level 1.
                             SaveDataHelper.Clear();
-                            SaveDataHelper.SetBool("IsContinueGame", true);
+                            SaveDataHelper.SetBool(SaveDataKeys.IsContinueGame, true);
                             string selectKey = string.Format("Level-{0}-{1}", 1, 1);
                             GameFlow.Instance.SwicthTo(GameFlow.GameProccess.FirstLoadMap, GameParam.GetParam(GameParam.EEnterType.Start, selectKey));
                         }
                     };
                     // With existing progress the overwrite goes through UI_Restart; otherwise it
                     // starts right away. Declining does nothing.
-                    if (SaveDataHelper.GetBool("IsContinueGame", false))
+                    if (SaveDataHelper.GetBool(SaveDataKeys.IsContinueGame, false))
                     {
                         MBSingleton<UIManager>.Instance.ShowUI<UI_Restart>(callBack);
                         UIManager.Event.Notify((int)UIEvent.Event.UseNomalBackground, true);
