@@ -60,7 +60,7 @@ namespace cytazo.indiegame
 
             MBSingleton<ScenceInteractObjectManager>.Instance.SetVisible(true);
 
-            GlobalEvent.Instance.Notify("LoadInteractObjects", gameParam.ConfigName);
+            GlobalEvent.Instance.Notify(GlobalEventKey_C.LoadInteractObjects, gameParam.ConfigName);
 
             //audio
             if (gameParam.LevelName.StartsWith("Level-6"))

@@ -66,7 +66,7 @@ namespace cytazo.indiegame
 
                 // Layer 8 only. Every collider in earRange gets OnHearedPlayer, sent upwards so a
                 // parent script can receive it.
-                Collider[] cs = Physics.OverlapSphere(owner.transform.position, earRange, 1 << 8);
+                Collider[] cs = Physics.OverlapSphere(owner.transform.position, earRange, 1 << LayerDefine.ScenceInteract);
 
                 if (cs.Length > 0)
                 {
@@ -83,14 +83,14 @@ namespace cytazo.indiegame
 
             // Subscribed on every Enter and removed in Exit, so the handler is attached only while
             // moving.
-            _ub.Event.Subscribe("EnterWater", OnEvent);
+            _ub.Event.Subscribe(PlayerEventType.EnterWater, OnEvent);
 
 
         }
         public override void Exit(UnitBehaviour owner)
         {
             base.Exit(owner);
-            _ub.Event.Unsubscribe("EnterWater", OnEvent);
+            _ub.Event.Unsubscribe(PlayerEventType.EnterWater, OnEvent);
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace cytazo.indiegame
 
             switch (eventType)
             {
-                case "EnterWater":
+                case PlayerEventType.EnterWater:
 
                     // The EnterWater param must be a bool; anything else throws on the cast.
                     inWater = (bool)param;
