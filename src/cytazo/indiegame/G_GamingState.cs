@@ -65,7 +65,7 @@ namespace cytazo.indiegame
             //audio
             if (gameParam.LevelName.StartsWith("Level-6"))
             {
-                AssetPoolingBase<AudioAssetManager>.Instance.Play(SoundType.GetMusic("End", SoundType.SoundGender.None));
+                AssetPoolingBase<AudioAssetManager>.Instance.Play(SoundType.GetMusic(SoundType.MusicType.End, SoundType.SoundGender.None));
             }
             else
             {

@@ -14,7 +14,7 @@ namespace cytazo.indiegame
         {
             base.Enter(owner);
             MBSingleton<UIManager>.Instance.ShowUI<UI_StartMenu>();
-            AssetPoolingBase<AudioAssetManager>.Instance.Play(SoundType.GetMusic("UI", SoundType.SoundGender.None), true);
+            AssetPoolingBase<AudioAssetManager>.Instance.Play(SoundType.GetMusic(SoundType.MusicType.UI, SoundType.SoundGender.None), true);
         }
 
         public override void Exit(GameFlow owner)
