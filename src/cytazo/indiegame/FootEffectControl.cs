@@ -23,12 +23,12 @@ namespace cytazo.indiegame
         {
             var animation = GetComponentInChildren<Animation>();
             // The clips are shared assets that keep their events, so only the first Start adds them.
-            if (!System.Array.Exists(animation.GetClip("Go").events, e => e.functionName == "OnWalkEffect"))
+            if (!System.Array.Exists(animation.GetClip(PlayerAnimationType.walk).events, e => e.functionName == "OnWalkEffect"))
             {
-                animation.GetClip("Go").AddEvent(new AnimationEvent() { functionName = "OnWalkEffect", time = 0.1524f, stringParameter = footPos_R });
-                animation.GetClip("Go").AddEvent(new AnimationEvent() { functionName = "OnWalkEffect", time = 0.7176f, stringParameter = footPos_L });
-                animation.GetClip("Run").AddEvent(new AnimationEvent() { functionName = "OnRunEffect", time = 0.048f, stringParameter = footPos_R });
-                animation.GetClip("Run").AddEvent(new AnimationEvent() { functionName = "OnRunEffect", time = 0.464f, stringParameter = footPos_L });
+                animation.GetClip(PlayerAnimationType.walk).AddEvent(new AnimationEvent() { functionName = "OnWalkEffect", time = 0.1524f, stringParameter = footPos_R });
+                animation.GetClip(PlayerAnimationType.walk).AddEvent(new AnimationEvent() { functionName = "OnWalkEffect", time = 0.7176f, stringParameter = footPos_L });
+                animation.GetClip(PlayerAnimationType.run).AddEvent(new AnimationEvent() { functionName = "OnRunEffect", time = 0.048f, stringParameter = footPos_R });
+                animation.GetClip(PlayerAnimationType.run).AddEvent(new AnimationEvent() { functionName = "OnRunEffect", time = 0.464f, stringParameter = footPos_L });
             }
 
             footBone_L = Helper.FindChildByName(transform, footPos_L);

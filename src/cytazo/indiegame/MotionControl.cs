@@ -64,13 +64,13 @@ namespace cytazo.indiegame
                 index--;
             }
 
-            animController.CrossAnimation("Go", WrapMode.Loop, 0, 0.5f, 1);
+            animController.CrossAnimation(EnemyAnimationType.walk, WrapMode.Loop, 0, 0.5f, 1);
 
             curTween = transform.DOLookAt(wayPoints[index], GameSetting.Instance.enemyTurnSpeed).SetEase(Ease.Linear).SetSpeedBased().OnComplete(() =>
             {
                 curTween = transform.DOMove(wayPoints[index], GameSetting.Instance.enemyWalkSpeed).SetEase(Ease.Linear).SetSpeedBased().OnComplete(() =>
                 {
-                    animController.CrossAnimation("Standby", WrapMode.Loop, 0, 0.5f, 1);
+                    animController.CrossAnimation(EnemyAnimationType.stand, WrapMode.Loop, 0, 0.5f, 1);
 
                     timer = CustomerUpdateMono.Instance.SetTimer(standTimes[index], () => {
                         if (index == wayPoints.Count - 1)
@@ -127,14 +127,14 @@ namespace cytazo.indiegame
                 angles.Enqueue(float.Parse(angle, CultureInfo.InvariantCulture));
             }
 
-            animController.CrossAnimation("Standby", WrapMode.Loop, 0, 0.5f, 1);
+            animController.CrossAnimation(EnemyAnimationType.stand, WrapMode.Loop, 0, 0.5f, 1);
 
             Invoke("OnRotate", interval);
         }
 
         void OnRotate()
         {
-            animController.CrossAnimation("Go", WrapMode.Loop, 0, 0.5f, 1);
+            animController.CrossAnimation(EnemyAnimationType.walk, WrapMode.Loop, 0, 0.5f, 1);
 
             var euler = transform.eulerAngles;
             var angle = angles.Dequeue();
@@ -143,7 +143,7 @@ namespace cytazo.indiegame
 
             curTween = transform.DORotate(euler, GameSetting.Instance.enemyTurnSpeed, RotateMode.Fast).SetSpeedBased().SetEase(Ease.Linear).OnComplete(() =>
             {
-                animController.CrossAnimation("Standby", WrapMode.Loop, 0, 0.5f, 1);
+                animController.CrossAnimation(EnemyAnimationType.stand, WrapMode.Loop, 0, 0.5f, 1);
 
                 Invoke("OnRotate", interval);
             });

@@ -53,7 +53,7 @@ namespace cytazo.indiegame
             pb.AnimStats.canFreeze = false;
             if (deadType == DeadType.Normal)
             {
-                pb.AnimStats.CrossAnimation("Dead", WrapMode.ClampForever, 0, 0.5f, 1);
+                pb.AnimStats.CrossAnimation(PlayerAnimationType.dead, WrapMode.ClampForever, 0, 0.5f, 1);
             }
             else
             {

@@ -51,18 +51,18 @@ namespace cytazo.indiegame
             // alert enemies.
             if (RuntimeGlobalValue.CurrentLevelName.StartsWith("Level-6"))
             {
-                owner.AnimStats.CrossAnimation("GirlPlot_ShouShangZou", WrapMode.Loop, 0, 0.5f, 1);
+                owner.AnimStats.CrossAnimation(PlayerAnimationType.walk_hurt, WrapMode.Loop, 0, 0.5f, 1);
                 owner.PawnContorl.Move(Singleton<GameSetting>.Instance.playerHurtMoveSpeed);
 
             }
             else if(moveParam.MoveType == MoveParam.EMoveType.Walk)
             {
-                owner.AnimStats.CrossAnimation("Go", WrapMode.Loop, 0, 0, 0.75f);
+                owner.AnimStats.CrossAnimation(PlayerAnimationType.walk, WrapMode.Loop, 0, 0, 0.75f);
                 owner.PawnContorl.Move(walkSpeed);
             }
             else {
 
-                owner.AnimStats.CrossAnimation("Run", WrapMode.Loop, 0, 0, 1);
+                owner.AnimStats.CrossAnimation(PlayerAnimationType.run, WrapMode.Loop, 0, 0, 1);
 
                 // Layer 8 only. Every collider in earRange gets OnHearedPlayer, sent upwards so a
                 // parent script can receive it.

@@ -16,11 +16,11 @@ namespace cytazo.indiegame
             // Level-6 levels use the hurt idle, matching the hurt walk in the move state.
             if (RuntimeGlobalValue.CurrentLevelName.StartsWith("Level-6"))
             {
-                owner.AnimStats.CrossAnimation("GirlPlot_ShouShangIdle", WrapMode.Loop, 0, 0.5f, 1);
+                owner.AnimStats.CrossAnimation(PlayerAnimationType.stand_hurt, WrapMode.Loop, 0, 0.5f, 1);
             }
             else
             {
-                owner.AnimStats.CrossAnimation("Idel", WrapMode.Loop, 0, 0.5f, 1);
+                owner.AnimStats.CrossAnimation(PlayerAnimationType.stand, WrapMode.Loop, 0, 0.5f, 1);
             }
             owner.PawnContorl.Stop();
         }
