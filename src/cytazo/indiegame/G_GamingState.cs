@@ -72,14 +72,14 @@ namespace cytazo.indiegame
                 // Takes the seventh character as the chapter digit, e.g. "Level-3-2" gives "3";
                 // names shorter than seven characters throw here.
                 string idx = gameParam.LevelName.Substring(6, 1);
-                string a = SoundType.GetMusic("closer_chapter" + idx, SoundType.SoundGender.None);
+                string music = SoundType.GetMusic("closer_chapter" + idx, SoundType.SoundGender.None);
 
                 // Chapter music is left running when it is already the same track, except on
                 // restart, which always starts it over.
                 if (!AssetPoolingBase<AudioAssetManager>.Instance.IsPlaying("closer_chapter" + idx) || gameParam.EnterType == GameParam.EEnterType.Restart)
                 {
                     AssetPoolingBase<AudioAssetManager>.Instance.Stop();
-                    AssetPoolingBase<AudioAssetManager>.Instance.Play(a, true);
+                    AssetPoolingBase<AudioAssetManager>.Instance.Play(music, true);
                 }
             }
 

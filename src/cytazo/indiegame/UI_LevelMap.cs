@@ -20,24 +20,24 @@ namespace cytazo.indiegame
             base.OnShow();
             // Converted to a 0-based index to match chapterList; if no toggle matches,
             // selectChapter keeps its previous value.
-            int value = SaveDataHelper.GetInt(SaveDataKeys.CurrentChapter, 1) - 1;
+            int chapterIndex = SaveDataHelper.GetInt(SaveDataKeys.CurrentChapter, 1) - 1;
             for (int i = 0; i < chapterList.Count; ++i)
             {
-                if (value == i)
+                if (chapterIndex == i)
                 {
                     chapterList[i].value = true;
-                    selectChapter = value + 1;
+                    selectChapter = chapterIndex + 1;
                     title.text = UI_Localization.GetLocalText("#Chapter") + " " + selectChapter;
                     break;
                 }
             }
 
-            // Levels up to the saved level are enabled. With CurrentLevel 3, value2 is 2, so
+            // Levels up to the saved level are enabled. With CurrentLevel 3, lastLevelIndex is 2, so
             // indexes 0..2 are clickable and 3+ are disabled.
-            int value2 = SaveDataHelper.GetInt(SaveDataKeys.CurrentLevel, 1) - 1;
+            int lastLevelIndex = SaveDataHelper.GetInt(SaveDataKeys.CurrentLevel, 1) - 1;
             for (int i = 0; i < levelList.Count; ++i)
             {
-                if (i > value2)
+                if (i > lastLevelIndex)
                 {
                     levelList[i].isEnabled = false;
                 }
@@ -59,10 +59,10 @@ namespace cytazo.indiegame
                 // failed parse yields 0.
                 int.TryParse(clickedObj.name.Replace("Chapter-", string.Empty), out selectChapter);
                 title.text = UI_Localization.GetLocalText("#Chapter") + " " + selectChapter;
-                int value = SaveDataHelper.GetInt(SaveDataKeys.CurrentChapter, 1);
+                int currentChapter = SaveDataHelper.GetInt(SaveDataKeys.CurrentChapter, 1);
                 // Earlier chapters are fully unlocked, the current chapter follows saved level
                 // progress, later chapters are fully locked.
-                if (selectChapter < value)
+                if (selectChapter < currentChapter)
                 {
                     for (int i = 0; i < levelList.Count; ++i)
                     {
@@ -70,12 +70,12 @@ namespace cytazo.indiegame
                         levelList[i].gameObject.SetActive(i + 1 > LevelManager.levelCountMap[selectChapter] ? false : true);
                     }
                 }
-                else if (selectChapter == value)
+                else if (selectChapter == currentChapter)
                 {
-                    int value2 = SaveDataHelper.GetInt(SaveDataKeys.CurrentLevel, 1) - 1;
+                    int lastLevelIndex = SaveDataHelper.GetInt(SaveDataKeys.CurrentLevel, 1) - 1;
                     for (int i = 0; i < levelList.Count; ++i)
                     {
-                        if (i > value2)
+                        if (i > lastLevelIndex)
                         {
                             levelList[i].isEnabled = false;
                         }
@@ -97,11 +97,11 @@ namespace cytazo.indiegame
             }
             else if (clickedObj.name.StartsWith("Level-"))
             {
-                int value2 = 1;
+                int level = 1;
                 // Level number comes from the name, e.g. "Level-4" gives 4; a failed parse leaves
                 // 0, since TryParse overwrites the initial 1.
-                int.TryParse(clickedObj.name.Replace("Level-", string.Empty), out value2);
-                string selectKey = LevelManager.GetSelectLevel(selectChapter, value2);
+                int.TryParse(clickedObj.name.Replace("Level-", string.Empty), out level);
+                string selectKey = LevelManager.GetSelectLevel(selectChapter, level);
                 GameFlow.Instance.SwicthTo(GameFlow.GameProccess.FirstLoadMap, GameParam.GetParam(GameParam.EEnterType.Start, selectKey));
             }
             else if (clickedObj.name == "BackBtn")
