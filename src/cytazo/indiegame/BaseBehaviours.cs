@@ -12,8 +12,7 @@ namespace cytazo.indiegame
 
         public virtual BaseBehaviour Clone(System.Type childType)
         {
-            var bb = gameObject.AddComponent(childType) as BaseBehaviour;
-            return bb;
+            return gameObject.AddComponent(childType) as BaseBehaviour;
         }
 
         public int ID

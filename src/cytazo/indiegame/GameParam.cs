@@ -13,12 +13,11 @@ namespace cytazo.indiegame
 
         public static GameParam GetParam(EEnterType enterType, string levelName = "")
         {
-            var ret = new GameParam
+            return new GameParam
             {
                 EnterType = enterType,
                 LevelName = levelName,
             };
-            return ret;
         }
 
         public EEnterType EnterType

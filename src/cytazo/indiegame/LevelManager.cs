@@ -71,15 +71,13 @@ namespace cytazo.indiegame
         public static int GetCurrentChapter()
         {
             string[] temp = RuntimeGlobalValue.CurrentLevelName.Replace("Level-", string.Empty).Split('-');
-            int chapter = int.Parse(temp[0]);
-            return chapter;
+            return int.Parse(temp[0]);
         }
 
         public static int GetCurrentLevel()
         {
             string[] temp = RuntimeGlobalValue.CurrentLevelName.Replace("Level-", string.Empty).Split('-');
-            int level = int.Parse(temp[1]);
-            return level;
+            return int.Parse(temp[1]);
         }
     }
 }
