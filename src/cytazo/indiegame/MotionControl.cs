@@ -151,7 +151,7 @@ namespace cytazo.indiegame
 
         void OnDestroy()
         {
-            if ((curTween != null))
+            if (curTween != null)
             {
                 curTween.Kill();
             }

@@ -32,7 +32,7 @@ namespace cytazo.indiegame
             float duration = (float)ps[2];
 
 
-            GameObject clone = GameObject.Instantiate(chatTemplate.gameObject) as GameObject;
+            GameObject clone = GameObject.Instantiate(chatTemplate.gameObject);
 
             clone.SetActive(true);
 
