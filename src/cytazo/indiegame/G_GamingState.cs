@@ -51,35 +51,35 @@ namespace cytazo.indiegame
 
             // Switching to a different level than the last one played deletes the saved data
             // stored under this level's name; replaying the same level keeps it.
-            if (SaveDataHelper.GetString("LastPlayLevel", string.Empty) != RuntimeGlobalValue.CurrentLevelName)
+            if (SaveDataHelper.GetString(SaveDataKeys.LastPlayLevel, string.Empty) != RuntimeGlobalValue.CurrentLevelName)
             {
-                SaveDataHelper.SetString("LastPlayLevel", RuntimeGlobalValue.CurrentLevelName);
+                SaveDataHelper.SetString(SaveDataKeys.LastPlayLevel, RuntimeGlobalValue.CurrentLevelName);
                 SaveDataHelper.DeleteKey(RuntimeGlobalValue.CurrentLevelName);
                 Debug.LogWarning("level data clear!");
             }
 
             MBSingleton<ScenceInteractObjectManager>.Instance.SetVisible(true);
 
-            GlobalEvent.Instance.Notify("LoadInteractObjects", gameParam.ConfigName);
+            GlobalEvent.Instance.Notify(GlobalEventKey_C.LoadInteractObjects, gameParam.ConfigName);
 
             //audio
             if (gameParam.LevelName.StartsWith("Level-6"))
             {
-                AssetPoolingBase<AudioAssetManager>.Instance.Play(SoundType.GetMusic("End", SoundType.SoundGender.None));
+                AssetPoolingBase<AudioAssetManager>.Instance.Play(SoundType.GetMusic(SoundType.MusicType.End, SoundType.SoundGender.None));
             }
             else
             {
                 // Takes the seventh character as the chapter digit, e.g. "Level-3-2" gives "3";
                 // names shorter than seven characters throw here.
                 string idx = gameParam.LevelName.Substring(6, 1);
-                string a = SoundType.GetMusic("closer_chapter" + idx, SoundType.SoundGender.None);
+                string music = SoundType.GetMusic("closer_chapter" + idx, SoundType.SoundGender.None);
 
                 // Chapter music is left running when it is already the same track, except on
                 // restart, which always starts it over.
                 if (!AssetPoolingBase<AudioAssetManager>.Instance.IsPlaying("closer_chapter" + idx) || gameParam.EnterType == GameParam.EEnterType.Restart)
                 {
                     AssetPoolingBase<AudioAssetManager>.Instance.Stop();
-                    AssetPoolingBase<AudioAssetManager>.Instance.Play(a, true);
+                    AssetPoolingBase<AudioAssetManager>.Instance.Play(music, true);
                 }
             }
 

@@ -51,22 +51,22 @@ namespace cytazo.indiegame
             // alert enemies.
             if (RuntimeGlobalValue.CurrentLevelName.StartsWith("Level-6"))
             {
-                owner.AnimStats.CrossAnimation("GirlPlot_ShouShangZou", WrapMode.Loop, 0, 0.5f, 1);
+                owner.AnimStats.CrossAnimation(PlayerAnimationType.walk_hurt, WrapMode.Loop, 0, 0.5f, 1);
                 owner.PawnContorl.Move(Singleton<GameSetting>.Instance.playerHurtMoveSpeed);
 
             }
             else if(moveParam.MoveType == MoveParam.EMoveType.Walk)
             {
-                owner.AnimStats.CrossAnimation("Go", WrapMode.Loop, 0, 0, 0.75f);
+                owner.AnimStats.CrossAnimation(PlayerAnimationType.walk, WrapMode.Loop, 0, 0, 0.75f);
                 owner.PawnContorl.Move(walkSpeed);
             }
             else {
 
-                owner.AnimStats.CrossAnimation("Run", WrapMode.Loop, 0, 0, 1);
+                owner.AnimStats.CrossAnimation(PlayerAnimationType.run, WrapMode.Loop, 0, 0, 1);
 
                 // Layer 8 only. Every collider in earRange gets OnHearedPlayer, sent upwards so a
                 // parent script can receive it.
-                Collider[] cs = Physics.OverlapSphere(owner.transform.position, earRange, 1 << 8);
+                Collider[] cs = Physics.OverlapSphere(owner.transform.position, earRange, 1 << LayerDefine.ScenceInteract);
 
                 if (cs.Length > 0)
                 {
@@ -83,14 +83,14 @@ namespace cytazo.indiegame
 
             // Subscribed on every Enter and removed in Exit, so the handler is attached only while
             // moving.
-            _ub.Event.Subscribe("EnterWater", OnEvent);
+            _ub.Event.Subscribe(PlayerEventType.EnterWater, OnEvent);
 
 
         }
         public override void Exit(UnitBehaviour owner)
         {
             base.Exit(owner);
-            _ub.Event.Unsubscribe("EnterWater", OnEvent);
+            _ub.Event.Unsubscribe(PlayerEventType.EnterWater, OnEvent);
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace cytazo.indiegame
 
             switch (eventType)
             {
-                case "EnterWater":
+                case PlayerEventType.EnterWater:
 
                     // The EnterWater param must be a bool; anything else throws on the cast.
                     inWater = (bool)param;
