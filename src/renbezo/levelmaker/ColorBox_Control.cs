@@ -98,7 +98,7 @@ namespace renbezo.levelmaker
                     hideFlag = false;
                 }
                 // 只有无线模式进入隐身判定
-                NGUITools.SetLayer(gameObject, 8);
+                NGUITools.SetLayer(gameObject, LayerDefine.ScenceInteract);
             }
             else
             {
@@ -255,7 +255,7 @@ namespace renbezo.levelmaker
                     ub.GetComponentInChildren<FootEffectControl>().disableEffect = true;
                     // Layer 10 is set while the player is inside a hiding box, and TriggerOut
                     // restores layer 9.
-                    ub.gameObject.layer = 10;
+                    ub.gameObject.layer = LayerDefine.HideArea;
                 }
             }
         }
@@ -277,7 +277,7 @@ namespace renbezo.levelmaker
                 if (hideFlag)
                 {
                     ub.GetComponentInChildren<FootEffectControl>().disableEffect = false;
-                    ub.gameObject.layer = 9;
+                    ub.gameObject.layer = LayerDefine.LocalPlayer;
                 }
             }
         }

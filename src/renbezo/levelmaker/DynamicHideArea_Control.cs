@@ -137,13 +137,13 @@ namespace renbezo.levelmaker
                 ub.GetComponentInChildren<FootEffectControl>().disableEffect = false;
                 // Layer 9 exposes the unit and layer 10 hides it; the obstacle is enabled only
                 // while hiding.
-                ub.gameObject.layer = 9;
+                ub.gameObject.layer = LayerDefine.LocalPlayer;
                 obstacle.enabled = false;
             }
             else
             {
                 ub.GetComponentInChildren<FootEffectControl>().disableEffect = true;
-                ub.gameObject.layer = 10;
+                ub.gameObject.layer = LayerDefine.HideArea;
                 obstacle.enabled = true;
             }
         }

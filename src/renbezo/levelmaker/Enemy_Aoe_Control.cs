@@ -273,7 +273,7 @@ namespace renbezo.levelmaker
             Quaternion facing = Quaternion.Euler(0, -lookAngle * 0.5f, 0);
             Vector3 baseDirection = facing * transform.forward;
             // 2. 设置射线检测的层级
-            int eyeLayer = 1 << 11 | 1 << 9 | 1 << 0;
+            int eyeLayer = 1 << LayerDefine.Wall | 1 << LayerDefine.LocalPlayer | 1 << LayerDefine.Default;
             RaycastHit hit;
             // With 90 degrees and 30 steps, the rays are 3 degrees apart. i runs to 30, so the
             // last ray is at 90 degrees and the right edge is checked too.
@@ -290,7 +290,7 @@ namespace renbezo.levelmaker
                 {
                     Debug.DrawRay(eyePos, hit.point - eyePos, Color.red, searchInterval);
                     // 射线碰到了东西
-                    if (hit.transform.gameObject.layer == 9)
+                    if (hit.transform.gameObject.layer == LayerDefine.LocalPlayer)
                     {
                         playerTransform = hit.transform;
                         // The first ray that hits layer 9 wins, and the remaining rays are

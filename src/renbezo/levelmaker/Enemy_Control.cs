@@ -251,9 +251,9 @@ namespace renbezo.levelmaker
             // Rays hit layers 0, 9 and 11, so a layer 0 or 11 object in front blocks sight of the
             // player.
             int layer = 0;
-            layer |= (1 << 0);
-            layer |= (1 << 9);
-            layer |= (1 << 11);
+            layer |= (1 << LayerDefine.Default);
+            layer |= (1 << LayerDefine.LocalPlayer);
+            layer |= (1 << LayerDefine.Wall);
 
             RaycastHit hit;
 
@@ -271,7 +271,7 @@ namespace renbezo.levelmaker
                     Debug.DrawRay(eyePos, hit.point - eyePos, Color.red, searchInterval);
                     // Only layer 9 counts as the player; a unit moved to layer 10 by a hide area
                     // is never seen.
-                    if (hit.transform.gameObject.layer == 9)
+                    if (hit.transform.gameObject.layer == LayerDefine.LocalPlayer)
                     {
                         target = hit.transform;
                         break;

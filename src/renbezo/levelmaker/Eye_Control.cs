@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using cytazo.indiegame;
 using DG.Tweening;
 using UnityEngine;
 
@@ -37,7 +38,7 @@ namespace renbezo.levelmaker
 
             // A hidden player (layer 10 or tagged HidePlayer) is ignored; MaxValue lets any enemy
             // win.
-            if (lookTarget.gameObject.layer == 10
+            if (lookTarget.gameObject.layer == LayerDefine.HideArea
                 || lookTarget.gameObject.tag == "HidePlayer")
             {
                 lookTarget = null;

@@ -27,7 +27,7 @@ namespace renbezo.levelmaker
         {
             base.TriggerIn(ub);
             ub.GetComponentInChildren<FootEffectControl>().disableEffect = true;
-            ub.gameObject.layer = 10;
+            ub.gameObject.layer = LayerDefine.HideArea;
         }
 
         public override void TriggerOut(UnitBehaviour ub)
@@ -35,7 +35,7 @@ namespace renbezo.levelmaker
             base.TriggerOut(ub);
             ub.GetComponentInChildren<FootEffectControl>().disableEffect = false;
             // Leaving always resets to layer 9, whatever layer the unit had before entering.
-            ub.gameObject.layer = 9;
+            ub.gameObject.layer = LayerDefine.LocalPlayer;
         }
     }
 }

@@ -53,7 +53,7 @@ namespace renbezo.levelmaker
                 transform.localRotation = Quaternion.Euler(_data.rotation);
                 transform.localScale = _data.scale;
                 SetCollider();
-                NGUITools.SetLayer(gameObject, 8);
+                NGUITools.SetLayer(gameObject, LayerDefine_C.ScenceInteract);
                 SetController();
             }
         }

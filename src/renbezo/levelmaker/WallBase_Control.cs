@@ -21,7 +21,7 @@ namespace renbezo.levelmaker
             borderControl = NGUITools.AddMissingComponent<WallBorderCtr>(gameObject);
             borderControl.Init(item.InnerData);
             // Every wall is forced onto layer 11, whatever the prefab has.
-            gameObject.layer = 11;
+            gameObject.layer = LayerDefine.Wall;
         }
     }
 }
