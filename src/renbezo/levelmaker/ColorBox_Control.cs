@@ -269,7 +269,7 @@ namespace renbezo.levelmaker
                 ub.GetMe<PlayerBehaviour>().OnABtnDown -= BeginPush;
                 ub.GetMe<PlayerBehaviour>().OnABtnUp -= EndPush;
                 StopCoroutine(OnCheckPosition());
-                UIManager.Event.Notify(2, true);
+                UIManager.Event.Notify(UIEventId.ABLIITY_BUTTON, true);
                 SetFloatAVisible(false);
             }
             else
@@ -294,21 +294,21 @@ namespace renbezo.levelmaker
                 if (Mathf.Abs(pos.x) < boxCollider.size.x * 0.1f)
                 {
 
-                    UIManager.Event.Notify(2, false);
+                    UIManager.Event.Notify(UIEventId.ABLIITY_BUTTON, false);
                     SetFloatAVisible(true);
                     pos.x = 0;
                     pushPos = transform.TransformPoint(pos);
                 }
                 else if (Mathf.Abs(pos.z) < boxCollider.size.z * 0.1f)
                 {
-                    UIManager.Event.Notify(2, false);
+                    UIManager.Event.Notify(UIEventId.ABLIITY_BUTTON, false);
                     SetFloatAVisible(true);
                     pos.z = 0;
                     pushPos = transform.TransformPoint(pos);
                 }
                 else
                 {
-                    UIManager.Event.Notify(2, true);
+                    UIManager.Event.Notify(UIEventId.ABLIITY_BUTTON, true);
                     SetFloatAVisible(false);
                 }
                 yield return null;
