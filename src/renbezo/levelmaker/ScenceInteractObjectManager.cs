@@ -37,17 +37,17 @@ namespace renbezo.levelmaker
         {
             base.Awake();
             // Add Listener to SingleEvent
-            GlobalEvent.Instance.Subscribe("LoadInteractObjects", OnEvent);
+            GlobalEvent.Instance.Subscribe(GlobalEventKey_C.LoadInteractObjects, OnEvent);
         }
         public override void OnDestroy()
         {
             base.OnDestroy();
-            GlobalEvent.Instance.Unsubscribe("LoadInteractObjects", OnEvent);
+            GlobalEvent.Instance.Unsubscribe(GlobalEventKey_C.LoadInteractObjects, OnEvent);
         }
 
         private void OnEvent(string eventId, object para)
         {
-            if (eventId == "LoadInteractObjects")
+            if (eventId == GlobalEventKey_C.LoadInteractObjects)
             {
                 // The coroutine is started by name so StopCoroutine("AddObjects") can cancel it.
                 StartCoroutine("AddObjects", (para as string));
@@ -105,7 +105,7 @@ namespace renbezo.levelmaker
 
             // "Ok" is sent once items are queued, not after they are spawned; spawning continues
             // over later frames.
-            GlobalEvent.Instance.Notify("LoadInteractObjects_Ok", null);
+            GlobalEvent.Instance.Notify(GlobalEventKey_C.LoadInteractObjects_Ok, null);
         }
 
         private void AddObject(InteractItem ii)
