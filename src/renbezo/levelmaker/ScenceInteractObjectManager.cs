@@ -65,7 +65,6 @@ namespace renbezo.levelmaker
 
             if (readyQueue.Count != 0)
             {
-                InteractItem ii = readyQueue.Peek();
                 AddObject(readyQueue.Dequeue());
             }
         }
