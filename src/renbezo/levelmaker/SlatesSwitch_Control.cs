@@ -121,7 +121,7 @@ namespace renbezo.levelmaker
                 {
                     var pb = AssetPoolingBase<PlayerAssetManager>.Instance.GetLocalPlayer<PlayerBehaviour>();
                     pb.PawnContorl.Stop();
-                    pb.SwicthTo(1);
+                    pb.SwicthTo((int)PlayerStates.Stand);
 
                     MBSingleton<UIManager>.Instance.CloseUI<UI_Main>();
                     // Sets timeScale to 0, so every tween below uses SetUpdate(true) to keep
