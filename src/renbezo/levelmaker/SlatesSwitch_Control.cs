@@ -111,10 +111,10 @@ namespace renbezo.levelmaker
             stepOnRecords.Add(id);
             // The record is only cleared in OnSwitch or End, so one wrong step keeps the joined
             // strings unequal from then on.
-            var str1 = string.Join(",", stepOnRecords.ToArray());
-            var str2 = string.Join(",", switchIds.ToArray());
+            var steppedIds = string.Join(",", stepOnRecords.ToArray());
+            var expectedIds = string.Join(",", switchIds.ToArray());
 
-            if (str1 == str2)
+            if (steppedIds == expectedIds)
             {
                 Debug.Log("Open Door!");
                 if (wall_Control != null)
