@@ -233,7 +233,7 @@ namespace renbezo.levelmaker
             yield return StartCoroutine(RotateTo(bornEuler));
 
             // A move parameter selects path patrol. Without one, simpleData must parse as a float
-            // spin speed, or float.Parse throws.
+            // turn interval, or float.Parse throws.
             var param = ownerSII.InnerData.GetParam<IIParam_Move>();
             if (param != null)
             {
@@ -243,11 +243,11 @@ namespace renbezo.levelmaker
             }
             else
             {
-                var speed = float.Parse(ownerSII.InnerData.simpleData, CultureInfo.InvariantCulture);
-                var type = ownerSII.InnerData.simpleData2;
+                var interval = float.Parse(ownerSII.InnerData.simpleData, CultureInfo.InvariantCulture);
+                var angles = ownerSII.InnerData.simpleData2;
 
                 StandRotateControl standRotateCtrl = gameObject.AddMissingComponent<StandRotateControl>();
-                standRotateCtrl.Rotate(speed, type);
+                standRotateCtrl.Rotate(interval, angles);
                 motion = standRotateCtrl;
             }
 

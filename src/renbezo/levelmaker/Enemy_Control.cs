@@ -219,10 +219,10 @@ namespace renbezo.levelmaker
             {
                 // Without a move path, simpleData must parse as a float or float.Parse throws
                 // here.
-                float h = float.Parse(ownerSII.InnerData.simpleData, CultureInfo.InvariantCulture);
-                string dir = ownerSII.InnerData.simpleData2;
+                float interval = float.Parse(ownerSII.InnerData.simpleData, CultureInfo.InvariantCulture);
+                string angles = ownerSII.InnerData.simpleData2;
                 StandRotateControl s = gameObject.AddMissingComponent<StandRotateControl>();
-                s.Rotate(h, dir);
+                s.Rotate(interval, angles);
                 motion = s;
             }
 
