@@ -66,7 +66,7 @@ namespace renbezo.levelmaker
 
             // Default (0) is treated as Box, so an unset collider type still gets a box.
             IIParam_Collider.ColliderType cType =
-                (IIParam_Collider.ColliderType)((int)colliderParam.colliderType == 0 ? 1 : (int)colliderParam.colliderType);
+                colliderParam.colliderType == IIParam_Collider.ColliderType.Default ? IIParam_Collider.ColliderType.Box : colliderParam.colliderType;
 
             if (cType == IIParam_Collider.ColliderType.Mesh)
             {
@@ -154,9 +154,9 @@ namespace renbezo.levelmaker
 
         void OnTriggerEnter(Collider other)
         {
-            // A null item or mode 0 counts the same as TouchAndTap, so items with no mode set
+            // A null item or mode Touch counts the same as TouchAndTap, so items with no mode set
             // still react to touch.
-            if (InnerData == null || (int)InnerData.mode == 0 || InnerData.mode == InteractItem.InteractModel.TouchAndTap)
+            if (InnerData == null || InnerData.mode == InteractItem.InteractModel.Touch || InnerData.mode == InteractItem.InteractModel.TouchAndTap)
             {
                 CalcSide(other.transform);
                 other.SendMessage("OnCloseToScenceInteractItem", this, SendMessageOptions.DontRequireReceiver);
@@ -164,7 +164,7 @@ namespace renbezo.levelmaker
         }
         void OnTriggerExit(Collider other)
         {
-            if (InnerData == null || (int)InnerData.mode == 0 || InnerData.mode == InteractItem.InteractModel.TouchAndTap)
+            if (InnerData == null || InnerData.mode == InteractItem.InteractModel.Touch || InnerData.mode == InteractItem.InteractModel.TouchAndTap)
             {
                 // Exit does not recompute touchSide, so the side from the last enter stays in
                 // place.
@@ -175,7 +175,7 @@ namespace renbezo.levelmaker
 
         void OnCollisionEnter(Collision other)
         {
-            if (InnerData == null || (int)InnerData.mode == 0 || InnerData.mode == InteractItem.InteractModel.TouchAndTap)
+            if (InnerData == null || InnerData.mode == InteractItem.InteractModel.Touch || InnerData.mode == InteractItem.InteractModel.TouchAndTap)
             {
                 CalcSide(other.transform);
                 other.gameObject.SendMessage("OnCloseToScenceInteractItem", this, SendMessageOptions.DontRequireReceiver);
@@ -184,7 +184,7 @@ namespace renbezo.levelmaker
 
         void OnCollisionExit(Collision other)
         {
-            if (InnerData == null || (int)InnerData.mode == 0 || InnerData.mode == InteractItem.InteractModel.TouchAndTap)
+            if (InnerData == null || InnerData.mode == InteractItem.InteractModel.Touch || InnerData.mode == InteractItem.InteractModel.TouchAndTap)
             {
                 other.gameObject.SendMessage("OnFarAwayScenceInteractItem", this, SendMessageOptions.DontRequireReceiver);
             }
