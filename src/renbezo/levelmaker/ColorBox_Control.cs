@@ -126,12 +126,12 @@ namespace renbezo.levelmaker
         private IEnumerator OnBlendShape(float fromV, float toV, System.Action callBack)
         {
             float t = 0;
-            float vlaue = fromV;
-            while (vlaue != toV)
+            float value = fromV;
+            while (value != toV)
             {
                 t += Time.unscaledDeltaTime / animTime;
-                vlaue = Mathf.Lerp(fromV, toV, t);
-                SetLineValue(vlaue);
+                value = Mathf.Lerp(fromV, toV, t);
+                SetLineValue(value);
                 yield return null;
             }
             if (callBack != null)

@@ -59,13 +59,13 @@ namespace renbezo.levelmaker
         IEnumerator OnEyeAnim(float fromV, float toV, float duration, System.Action callBack = null)
         {
             float t = 0;
-            float vlaue = fromV;
+            float value = fromV;
             eyeMat.SetFloat("_Ani_Switch", 0);
-            while (vlaue != toV)
+            while (value != toV)
             {
                 t += Time.unscaledDeltaTime / duration;
-                vlaue = Mathf.Lerp(fromV, toV, t);
-                eyeMat.SetFloat("_Frame", vlaue);
+                value = Mathf.Lerp(fromV, toV, t);
+                eyeMat.SetFloat("_Frame", value);
                 yield return null;
             }
             if (toV == frameMax)
