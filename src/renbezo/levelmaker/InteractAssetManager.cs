@@ -61,7 +61,7 @@ namespace renbezo.levelmaker
                     for (int i = 0; i < PoolMinCount(name); ++i)
                     {
                         //初始化池中数量
-                        GameObject clone = obj ? (GameObject)GameObject.Instantiate(obj as GameObject) : new GameObject();
+                        GameObject clone = obj ? GameObject.Instantiate(obj as GameObject) : new GameObject();
                         clone.name = name;
                         // Each pre-created clone gets ScenceInteractItem and AssetPoolingItem,
                         // which GetSII and RecycleSII rely on.
