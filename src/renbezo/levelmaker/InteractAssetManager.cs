@@ -48,8 +48,8 @@ namespace renbezo.levelmaker
         public override void InitPool(int minCount = 1)
         {
             base.InitPool(minCount);
-            var array = Enum.GetNames(typeof(InteractItemType));
-            foreach (var name in array)
+            var names = Enum.GetNames(typeof(InteractItemType));
+            foreach (var name in names)
             {
                 GetAsset(name, (obj) => {
                     // A missing asset only warns; empty GameObjects still fill the pool so counts
