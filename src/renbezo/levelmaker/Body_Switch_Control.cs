@@ -89,11 +89,11 @@ namespace renbezo.levelmaker
 
             if (curTween != null)
             {
-                TweenExtensions.Kill(curTween);
+                curTween.Kill();
             }
             if (curTween_text != null)
             {
-                TweenExtensions.Kill(curTween_text);
+                curTween_text.Kill();
             }
 
             if (camTarget != null)
