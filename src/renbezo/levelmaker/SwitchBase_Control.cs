@@ -146,8 +146,7 @@ namespace renbezo.levelmaker
                                     camTarget.transform.rotation = pb.transform.rotation;
                                     (RuntimeGlobalValue_C.FollowCamera as FollowCamera_Overlook).ChangeTarget(camTarget.transform);
 
-                                    var temp = GetSwitchControls();
-                                    OnSwitch(temp, true);
+                                    OnSwitch(GetSwitchControls(), true);
                                 });
                         });
                 });
