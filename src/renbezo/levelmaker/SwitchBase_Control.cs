@@ -215,15 +215,15 @@ namespace renbezo.levelmaker
         protected Queue<ISwitchControl> GetSwitchControls(List<string> ids, params InteractItemType[] types)
         {
             // Only items whose component implements ISwitchControl may match the types; otherwise
-            // temp is null and temp.Id throws.
+            // control is null and control.Id throws.
             var list = MBSingleton<ScenceInteractObjectManager>.Instance.GetItemsByType(types);
             var queue = new Queue<ISwitchControl>();
             foreach (var item in list)
             {
-                var temp = item.GetComponent<ISwitchControl>();
+                var control = item.GetComponent<ISwitchControl>();
                 // The queue follows the manager's item order, not the order of ids.
-                if (ids.Contains(temp.Id))
-                    queue.Enqueue(temp);
+                if (ids.Contains(control.Id))
+                    queue.Enqueue(control);
             }
             return queue;
         }
