@@ -44,9 +44,9 @@ namespace renbezo.levelmaker
             foreach (var item in rs)
             {
                 Material[] mats = item.materials;
-                foreach (var item2 in mats)
+                foreach (var mat in mats)
                 {
-                    matList.Add(item2);
+                    matList.Add(mat);
                 }
             }
 
