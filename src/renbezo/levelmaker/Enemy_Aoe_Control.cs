@@ -208,8 +208,7 @@ namespace renbezo.levelmaker
 
         List<Enemy_Control> GetEnemysNearby()
         {
-            var instance = MBSingleton<ScenceInteractObjectManager>.Instance;
-            List<ScenceInteractItem> list = instance.GetItemsByType(new InteractItemType[] { InteractItemType.Enemy, InteractItemType.Enemy_Invisible });
+            List<ScenceInteractItem> list = MBSingleton<ScenceInteractObjectManager>.Instance.GetItemsByType(new InteractItemType[] { InteractItemType.Enemy, InteractItemType.Enemy_Invisible });
             // GetComponent returns null for any listed item that has no Enemy_Control.
             return list.Select(x => x.GetComponent<Enemy_Control>()).ToList();
         }
