@@ -250,8 +250,8 @@ namespace renbezo.levelmaker
                 foreach (Hashtable item in list)
                 {
                     var p = new InteractItemParam().DeserializeTable(item);
-                    var p2 = Utility.CreateInteractItemParam(p.paramType);
-                    dp.Add(p2.DeserializeTable(item));
+                    var param = Utility.CreateInteractItemParam(p.paramType);
+                    dp.Add(param.DeserializeTable(item));
                 }
             }
             return dp;
