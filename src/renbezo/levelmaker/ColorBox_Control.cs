@@ -98,7 +98,7 @@ namespace renbezo.levelmaker
                     hideFlag = false;
                 }
                 // 只有无线模式进入隐身判定
-                NGUITools.SetLayer(gameObject, 8);
+                NGUITools.SetLayer(gameObject, LayerDefine.ScenceInteract);
             }
             else
             {
@@ -126,12 +126,12 @@ namespace renbezo.levelmaker
         private IEnumerator OnBlendShape(float fromV, float toV, System.Action callBack)
         {
             float t = 0;
-            float vlaue = fromV;
-            while (vlaue != toV)
+            float value = fromV;
+            while (value != toV)
             {
                 t += Time.unscaledDeltaTime / animTime;
-                vlaue = Mathf.Lerp(fromV, toV, t);
-                SetLineValue(vlaue);
+                value = Mathf.Lerp(fromV, toV, t);
+                SetLineValue(value);
                 yield return null;
             }
             if (callBack != null)
@@ -255,7 +255,7 @@ namespace renbezo.levelmaker
                     ub.GetComponentInChildren<FootEffectControl>().disableEffect = true;
                     // Layer 10 is set while the player is inside a hiding box, and TriggerOut
                     // restores layer 9.
-                    ub.gameObject.layer = 10;
+                    ub.gameObject.layer = LayerDefine.HideArea;
                 }
             }
         }
@@ -269,7 +269,7 @@ namespace renbezo.levelmaker
                 ub.GetMe<PlayerBehaviour>().OnABtnDown -= BeginPush;
                 ub.GetMe<PlayerBehaviour>().OnABtnUp -= EndPush;
                 StopCoroutine(OnCheckPosition());
-                UIManager.Event.Notify(2, true);
+                UIManager.Event.Notify(UIEventId.ABLIITY_BUTTON, true);
                 SetFloatAVisible(false);
             }
             else
@@ -277,7 +277,7 @@ namespace renbezo.levelmaker
                 if (hideFlag)
                 {
                     ub.GetComponentInChildren<FootEffectControl>().disableEffect = false;
-                    ub.gameObject.layer = 9;
+                    ub.gameObject.layer = LayerDefine.LocalPlayer;
                 }
             }
         }
@@ -294,21 +294,21 @@ namespace renbezo.levelmaker
                 if (Mathf.Abs(pos.x) < boxCollider.size.x * 0.1f)
                 {
 
-                    UIManager.Event.Notify(2, false);
+                    UIManager.Event.Notify(UIEventId.ABLIITY_BUTTON, false);
                     SetFloatAVisible(true);
                     pos.x = 0;
                     pushPos = transform.TransformPoint(pos);
                 }
                 else if (Mathf.Abs(pos.z) < boxCollider.size.z * 0.1f)
                 {
-                    UIManager.Event.Notify(2, false);
+                    UIManager.Event.Notify(UIEventId.ABLIITY_BUTTON, false);
                     SetFloatAVisible(true);
                     pos.z = 0;
                     pushPos = transform.TransformPoint(pos);
                 }
                 else
                 {
-                    UIManager.Event.Notify(2, true);
+                    UIManager.Event.Notify(UIEventId.ABLIITY_BUTTON, true);
                     SetFloatAVisible(false);
                 }
                 yield return null;

@@ -44,9 +44,9 @@ namespace renbezo.levelmaker
             foreach (var item in rs)
             {
                 Material[] mats = item.materials;
-                foreach (var item2 in mats)
+                foreach (var mat in mats)
                 {
-                    matList.Add(item2);
+                    matList.Add(mat);
                 }
             }
 
@@ -137,13 +137,13 @@ namespace renbezo.levelmaker
                 ub.GetComponentInChildren<FootEffectControl>().disableEffect = false;
                 // Layer 9 exposes the unit and layer 10 hides it; the obstacle is enabled only
                 // while hiding.
-                ub.gameObject.layer = 9;
+                ub.gameObject.layer = LayerDefine.LocalPlayer;
                 obstacle.enabled = false;
             }
             else
             {
                 ub.GetComponentInChildren<FootEffectControl>().disableEffect = true;
-                ub.gameObject.layer = 10;
+                ub.gameObject.layer = LayerDefine.HideArea;
                 obstacle.enabled = true;
             }
         }

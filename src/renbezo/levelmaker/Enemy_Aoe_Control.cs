@@ -208,8 +208,7 @@ namespace renbezo.levelmaker
 
         List<Enemy_Control> GetEnemysNearby()
         {
-            var instance = MBSingleton<ScenceInteractObjectManager>.Instance;
-            List<ScenceInteractItem> list = instance.GetItemsByType(new InteractItemType[] { InteractItemType.Enemy, InteractItemType.Enemy_Invisible });
+            List<ScenceInteractItem> list = MBSingleton<ScenceInteractObjectManager>.Instance.GetItemsByType(new InteractItemType[] { InteractItemType.Enemy, InteractItemType.Enemy_Invisible });
             // GetComponent returns null for any listed item that has no Enemy_Control.
             return list.Select(x => x.GetComponent<Enemy_Control>()).ToList();
         }
@@ -233,7 +232,7 @@ namespace renbezo.levelmaker
             yield return StartCoroutine(RotateTo(bornEuler));
 
             // A move parameter selects path patrol. Without one, simpleData must parse as a float
-            // spin speed, or float.Parse throws.
+            // turn interval, or float.Parse throws.
             var param = ownerSII.InnerData.GetParam<IIParam_Move>();
             if (param != null)
             {
@@ -243,11 +242,11 @@ namespace renbezo.levelmaker
             }
             else
             {
-                var speed = float.Parse(ownerSII.InnerData.simpleData, CultureInfo.InvariantCulture);
-                var type = ownerSII.InnerData.simpleData2;
+                var interval = float.Parse(ownerSII.InnerData.simpleData, CultureInfo.InvariantCulture);
+                var angles = ownerSII.InnerData.simpleData2;
 
                 StandRotateControl standRotateCtrl = gameObject.AddMissingComponent<StandRotateControl>();
-                standRotateCtrl.Rotate(speed, type);
+                standRotateCtrl.Rotate(interval, angles);
                 motion = standRotateCtrl;
             }
 
@@ -273,7 +272,7 @@ namespace renbezo.levelmaker
             Quaternion facing = Quaternion.Euler(0, -lookAngle * 0.5f, 0);
             Vector3 baseDirection = facing * transform.forward;
             // 2. 设置射线检测的层级
-            int eyeLayer = 1 << 11 | 1 << 9 | 1 << 0;
+            int eyeLayer = 1 << LayerDefine.Wall | 1 << LayerDefine.LocalPlayer | 1 << LayerDefine.Default;
             RaycastHit hit;
             // With 90 degrees and 30 steps, the rays are 3 degrees apart. i runs to 30, so the
             // last ray is at 90 degrees and the right edge is checked too.
@@ -290,7 +289,7 @@ namespace renbezo.levelmaker
                 {
                     Debug.DrawRay(eyePos, hit.point - eyePos, Color.red, searchInterval);
                     // 射线碰到了东西
-                    if (hit.transform.gameObject.layer == 9)
+                    if (hit.transform.gameObject.layer == LayerDefine.LocalPlayer)
                     {
                         playerTransform = hit.transform;
                         // The first ray that hits layer 9 wins, and the remaining rays are

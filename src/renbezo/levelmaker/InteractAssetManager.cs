@@ -48,8 +48,8 @@ namespace renbezo.levelmaker
         public override void InitPool(int minCount = 1)
         {
             base.InitPool(minCount);
-            var array = Enum.GetNames(typeof(InteractItemType));
-            foreach (var name in array)
+            var names = Enum.GetNames(typeof(InteractItemType));
+            foreach (var name in names)
             {
                 GetAsset(name, (obj) => {
                     // A missing asset only warns; empty GameObjects still fill the pool so counts
@@ -61,7 +61,7 @@ namespace renbezo.levelmaker
                     for (int i = 0; i < PoolMinCount(name); ++i)
                     {
                         //初始化池中数量
-                        GameObject clone = obj ? (GameObject)GameObject.Instantiate(obj as GameObject) : new GameObject();
+                        GameObject clone = obj ? GameObject.Instantiate(obj as GameObject) : new GameObject();
                         clone.name = name;
                         // Each pre-created clone gets ScenceInteractItem and AssetPoolingItem,
                         // which GetSII and RecycleSII rely on.

@@ -146,8 +146,7 @@ namespace renbezo.levelmaker
                                     camTarget.transform.rotation = pb.transform.rotation;
                                     (RuntimeGlobalValue_C.FollowCamera as FollowCamera_Overlook).ChangeTarget(camTarget.transform);
 
-                                    var temp = GetSwitchControls();
-                                    OnSwitch(temp, true);
+                                    OnSwitch(GetSwitchControls(), true);
                                 });
                         });
                 });
@@ -216,15 +215,15 @@ namespace renbezo.levelmaker
         protected Queue<ISwitchControl> GetSwitchControls(List<string> ids, params InteractItemType[] types)
         {
             // Only items whose component implements ISwitchControl may match the types; otherwise
-            // temp is null and temp.Id throws.
+            // control is null and control.Id throws.
             var list = MBSingleton<ScenceInteractObjectManager>.Instance.GetItemsByType(types);
             var queue = new Queue<ISwitchControl>();
             foreach (var item in list)
             {
-                var temp = item.GetComponent<ISwitchControl>();
+                var control = item.GetComponent<ISwitchControl>();
                 // The queue follows the manager's item order, not the order of ids.
-                if (ids.Contains(temp.Id))
-                    queue.Enqueue(temp);
+                if (ids.Contains(control.Id))
+                    queue.Enqueue(control);
             }
             return queue;
         }
