@@ -63,7 +63,7 @@ public class AudioAssetManager : AssetPoolingBase<AudioAssetManager>
             }
             //从缓存中读取背景音乐开关状态
 
-            ad.pitch = SaveDataHelper.GetBool("MusicOff") ? 0 : 1;
+            ad.pitch = SaveDataHelper.GetBool(SaveDataKeys_C.MusicOff) ? 0 : 1;
             backgroundAs = ad;
             backgroundAs.Play();
             if (!loop)
@@ -73,7 +73,7 @@ public class AudioAssetManager : AssetPoolingBase<AudioAssetManager>
         }
         else
         {
-            ad.pitch = SaveDataHelper.GetBool("SoundOff") ? 0 : 1;
+            ad.pitch = SaveDataHelper.GetBool(SaveDataKeys_C.SoundOff) ? 0 : 1;
             if (!loop)
             {
                 ad.PlayOneShot(ad.clip);  // 非背景音乐可以使用,不会打断后续音乐的播放。

@@ -39,11 +39,11 @@ public class RuntimeGlobalValue_C
         get
         {
             // Unsaved settings read as 0, the Low level.
-            return (QualityLevel)SaveDataHelper.GetInt("QualityLevel", 0);
+            return (QualityLevel)SaveDataHelper.GetInt(SaveDataKeys_C.QualityLevel, 0);
         }
         set
         {
-            SaveDataHelper.SetInt("QualityLevel", (int)value);
+            SaveDataHelper.SetInt(SaveDataKeys_C.QualityLevel, (int)value);
 
             if (value == QualityLevel.Low)
             {
