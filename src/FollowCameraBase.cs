@@ -134,7 +134,7 @@ public class FollowCameraBase : MonoBehaviour
         RuntimeGlobalValue_C.FollowCamera = RuntimeGlobalValue_C.FollowCameraObj.GetComponent<FollowCameraBase>();
         if (RuntimeGlobalValue_C.FollowCamera)
             GameObject.Destroy(RuntimeGlobalValue_C.FollowCamera);
-        RuntimeGlobalValue_C.FollowCamera = (FollowCameraBase)RuntimeGlobalValue_C.FollowCameraObj.AddComponent<T>();
+        RuntimeGlobalValue_C.FollowCamera = RuntimeGlobalValue_C.FollowCameraObj.AddComponent<T>();
         RuntimeGlobalValue_C.FollowCamera.FixCamera(param);
     }
 }

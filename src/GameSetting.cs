@@ -71,7 +71,7 @@ public class GameSetting : Singleton<GameSetting>
 	public void Load()
 	{
 		// If the asset is absent, Resources.Load returns null and .text throws.
-		var cfg = Resources.Load<TextAsset>($"Config/GameSetting").text;
+		var cfg = Resources.Load<TextAsset>("Config/GameSetting").text;
 		// Only fields present in the JSON are overwritten. The rest keep their current values,
 		// zero by default.
 		JsonUtility.FromJsonOverwrite(cfg, this);

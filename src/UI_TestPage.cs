@@ -23,7 +23,7 @@ public class UI_TestPage : UIBase
         // One item per entry of levelDatas, which the view fills.
         for (int i = 0;i<levelDatas.Count;i++)
         {
-            var obj = Instantiate(levelItemObj) as GameObject;
+            var obj = Instantiate(levelItemObj);
             obj.name = "LevelItem";
             obj.transform.parent = parent;
             obj.transform.localScale = Vector3.one;
