@@ -16,11 +16,6 @@ public class AssetLoader : MBSingleton<AssetLoader>
     private Queue<Action> _loadCache = new Queue<Action>();         //资源加载队列
     private Dictionary<string, AssetBundle> _sharedAssetCache = new Dictionary<string, AssetBundle>();          //加载缓存
 
-    #region Refr
-    static Action<Material> io;
-    static Action<Material> ip;
-    #endregion
-
     #region Unity API
     //初始化 按帧加载
     public override void Awake()
