@@ -459,7 +459,7 @@ public class AssetLoader : MBSingleton<AssetLoader>
         if (SystemInfo.graphicsDeviceName.Equals("adreno 205"))
         {
             Helper.ForEachMaterial(obj,
-            new Action<Material>(mat =>
+            mat =>
             {
                 if (mat.shader.name == "Custom/Transparent/Cutout/Diffuse" || mat.shader.name == "Transparent/Cutout/Diffuse")
                 {
@@ -470,7 +470,7 @@ public class AssetLoader : MBSingleton<AssetLoader>
                     mat.shader = Shader.Find("Unlit/Texture");
                 }
 
-            }));
+            });
         }
     }
 
@@ -482,12 +482,12 @@ public class AssetLoader : MBSingleton<AssetLoader>
         }
 
         Helper.ForEachMaterial(obj,
-           new System.Action<Material>(mat =>
+           mat =>
            {
                // Looks up the shader again by its own name so the material gets the shader
                // instance present at runtime.
                mat.shader = Shader.Find(mat.shader.name);
-           }), true);
+           }, true);
     }
     #endregion
 
