@@ -67,9 +67,8 @@ public class AssetLoader : MBSingleton<AssetLoader>
     /// <returns></returns>
     public T LoadAsset<T>(string name, string path = "") where T : UnityEngine.Object
     {
-        T obj = null;
         // Path and name are joined directly, so path must end with its own separator.
-        obj = Resources.Load<T>(path + name);
+        T obj = Resources.Load<T>(path + name);
         // The cast gives null for non-GameObject assets, and OnFitDevice returns early for those.
         OnFitDevice(obj as GameObject);
 

@@ -44,9 +44,8 @@ public class UI_Localization : MonoBehaviour
             // Overrides the system language choice, so Chs is always loaded.
             useLanguage = "Chs";
         }
-        string text;
         string textPath = string.Format("/Localization/{0}/UI.xml", useLanguage);
-        text = MBSingleton<AssetLoader>.Instance.LoadStreamText(textPath);
+        string text = MBSingleton<AssetLoader>.Instance.LoadStreamText(textPath);
         if (string.IsNullOrEmpty(text))
         {
             // A missing file leaves the dictionary as it was: empty at first, so every lookup
@@ -134,8 +133,7 @@ public class UI_Localization : MonoBehaviour
     /// <param name="useLanguage"></param>
     public static void ReLoad(string useLanguage)
     {
-        string text;
-        text = MBSingleton<AssetLoader>.Instance.LoadStreamText(string.Format("/Localization/{0}/UI.xml", useLanguage));
+        string text = MBSingleton<AssetLoader>.Instance.LoadStreamText(string.Format("/Localization/{0}/UI.xml", useLanguage));
         // As in Load, a missing or empty file keeps the pack in use.
         if (string.IsNullOrEmpty(text))
         {
