@@ -75,10 +75,9 @@ public class ISDK : MonoBehaviour
 
     public virtual void OnAwake()
     {
-        // The loaded text is JSON, not a path; the config class has no fields, so nothing is read
-        // from it.
-        string configPath = MBSingleton<AssetLoader>.Instance.LoadStreamText("/SdkConfig.json");
-        var config = JsonUtility.FromJson<SdkConfig>(configPath);
+        // The config class has no fields, so nothing is read from the loaded JSON.
+        string configJson = MBSingleton<AssetLoader>.Instance.LoadStreamText("/SdkConfig.json");
+        var config = JsonUtility.FromJson<SdkConfig>(configJson);
     }
 
     /// <summary>
