@@ -16,11 +16,6 @@ public class AssetLoader : MBSingleton<AssetLoader>
     private Queue<Action> _loadCache = new Queue<Action>();         //资源加载队列
     private Dictionary<string, AssetBundle> _sharedAssetCache = new Dictionary<string, AssetBundle>();          //加载缓存
 
-    #region Refr
-    static Action<Material> io;
-    static Action<Material> ip;
-    #endregion
-
     #region Unity API
     //初始化 按帧加载
     public override void Awake()
@@ -72,9 +67,8 @@ public class AssetLoader : MBSingleton<AssetLoader>
     /// <returns></returns>
     public T LoadAsset<T>(string name, string path = "") where T : UnityEngine.Object
     {
-        T obj = null;
         // Path and name are joined directly, so path must end with its own separator.
-        obj = Resources.Load<T>(path + name);
+        T obj = Resources.Load<T>(path + name);
         // The cast gives null for non-GameObject assets, and OnFitDevice returns early for those.
         OnFitDevice(obj as GameObject);
 
@@ -464,7 +458,7 @@ public class AssetLoader : MBSingleton<AssetLoader>
         if (SystemInfo.graphicsDeviceName.Equals("adreno 205"))
         {
             Helper.ForEachMaterial(obj,
-            new Action<Material>(mat =>
+            mat =>
             {
                 if (mat.shader.name == "Custom/Transparent/Cutout/Diffuse" || mat.shader.name == "Transparent/Cutout/Diffuse")
                 {
@@ -475,7 +469,7 @@ public class AssetLoader : MBSingleton<AssetLoader>
                     mat.shader = Shader.Find("Unlit/Texture");
                 }
 
-            }));
+            });
         }
     }
 
@@ -487,12 +481,12 @@ public class AssetLoader : MBSingleton<AssetLoader>
         }
 
         Helper.ForEachMaterial(obj,
-           new System.Action<Material>(mat =>
+           mat =>
            {
                // Looks up the shader again by its own name so the material gets the shader
                // instance present at runtime.
                mat.shader = Shader.Find(mat.shader.name);
-           }), true);
+           }, true);
     }
     #endregion
 
