@@ -25,9 +25,9 @@ public static class SaveDataHelper
     public static void SetBool(string key, bool value)
     {
         if (value)
-            _cache[key] = (int)1;
+            _cache[key] = 1;
         else
-            _cache[key] = (int)0;
+            _cache[key] = 0;
     }
 
     public static int GetInt(string key, int value = 0)
